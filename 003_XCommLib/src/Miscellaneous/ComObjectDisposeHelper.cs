@@ -1,0 +1,40 @@
+using System.Runtime.InteropServices;
+
+namespace X.CommLib.Miscellaneous
+{
+    /// <summary>
+    /// Com 对象销毁辅助类
+    /// </summary>
+    public class ComObjectDisposeHelper
+    {
+        /// <summary>
+        /// 释放 COM 对象
+        /// </summary>
+        /// <param name="obj"></param>
+        public static void DisposeObject(object obj)
+        {
+            if (obj == null) return;
+            Marshal.FinalReleaseComObject(obj);
+            obj = null;
+            System.GC.Collect();
+            System.GC.WaitForPendingFinalizers();
+        }
+
+        /// <summary>
+        /// 对象释放引用减一，最低为0
+        /// </summary>
+        /// <param name="obj"></param>
+        public static void ReleaseObject(object obj)
+        {
+            if (obj == null) return;
+            try
+            {
+                Marshal.ReleaseComObject(obj);
+            }
+            finally
+            {
+                obj = null;
+            }
+        }
+    }
+}
