@@ -108,7 +108,7 @@ namespace X.CommLib.IO
         public static string GetHashCodeString(byte[] hashCode)
         {
             // Each byte becomes lowercase hex, joined with no separator.
-            string[] shaCode = Array.ConvertAll(hashCode, code => code.ToString("x"));
+            string[] shaCode = Array.ConvertAll(hashCode, code => code.ToString("x2"));
             return string.Join(string.Empty, shaCode);
         }
 

@@ -188,6 +188,7 @@ namespace X.CommLib.Logs
             if (err.Length > 0)
             {
                 StringBuilder builder = new StringBuilder(logMsg);
+                builder.AppendLine();
                 builder.AppendLine(new string('=', 32));
                 // Each line of the exception text, stack trace included, is prefixed with "  > ".
                 string[] lines = err.SplitLines().ToArray();

@@ -21,7 +21,7 @@ namespace X.CommLib.Miscellaneous
         /// <summary>
         /// 配置对象
         /// </summary>
-        protected readonly Configuration Configuration;
+        protected Configuration Configuration;
 
 
         /// <summary>
@@ -272,7 +272,11 @@ namespace X.CommLib.Miscellaneous
         /// </summary>
         public void Refresh()
         {
-            ConfigurationManager.RefreshSection("appSettings");
+            lock (SyncRoot)
+            {
+                var fileMap = new ExeConfigurationFileMap { ExeConfigFilename = Configuration.FilePath };
+                Configuration = ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
+            }
         }
 
         /// <summary>

@@ -57,11 +57,6 @@ namespace X.CommLib.Miscellaneous
         public void SetAppValue(string keyName, object value)
         {
             SetAppValue(keyName, (value == null ? null : value.ToString()) ?? string.Empty);
-
-            if (OnPropertyValueChangedEvent != null)
-            {
-                OnPropertyValueChangedEvent(this, new PropertyValueChangedEventArgs(keyName));
-            }
         }
 
         /// <summary>
@@ -81,6 +76,11 @@ namespace X.CommLib.Miscellaneous
                 {
                     AppSettings[keyName].Value = value;
                 }
+            }
+
+            if (OnPropertyValueChangedEvent != null)
+            {
+                OnPropertyValueChangedEvent(this, new PropertyValueChangedEventArgs(keyName));
             }
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.Contracts;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 
@@ -28,7 +29,7 @@ namespace X.CommLib.Miscellaneous
             _startFlag = startFlag;
             _splitFlag = splitFlag;
             if (args != null && args.Length > 0 && headIsPath)
-            { AppPath = args[0]; }
+            { AppPath = args[0]; args = args.Skip(1).ToArray(); }
             AddArgs(args);
         }
 
@@ -140,13 +141,13 @@ namespace X.CommLib.Miscellaneous
             if (string.IsNullOrEmpty(value))
             { return string.Empty; }
             value = value.Replace("\"", "\\\"");
-            // 对于结尾的反斜杠\在CommandLineToArgvW中会出现转义，导致结尾的反斜杠会直接吞并掉一个
+            // 存在空格则认为整体是字符串
+            if (value.IndexOf(" ", StringComparison.Ordinal) == -1)
+            { return value; }
+            // 对于加引号的值，结尾的反斜杠\在CommandLineToArgvW中会转义结尾的引号，所以需要加倍
             // ^(\\)+
             // https://msdn.microsoft.com/en-us/library/17w5ykft.aspx
             var val = Regex.Replace(value, @"(\\)+$", match => new string('\\', match.Value.Length * 2));
-            // 存在空格则认为整体是字符串
-            if (val.IndexOf(" ", StringComparison.Ordinal) == -1)
-            { return val; }
 
             return string.Format(@"""{0}""", val);
         }

@@ -26,6 +26,11 @@ namespace X.CommLib.Threader
         public event EventHandler<TaskWorkProgressChangedEventArgs> OnProgressChanged;
 
         /// <summary>
+        /// 已完成的数据量
+        /// </summary>
+        private int _finishedCount;
+
+        /// <summary>
         /// 一个任务包装器
         /// </summary>
         /// <param name="func">需要循环执行的函数</param>
@@ -155,7 +160,7 @@ namespace X.CommLib.Threader
                                 cancellationToken));
             taskFactory.ContinueWhenAll(taskList.ToArray(), finishedTasks => { tokenSource.Cancel(); }, cancellationToken);
             StartTaskMonitor(needStopFunc, taskList, cancellationToken, tokenSource);
-            WaitTaskFinished(taskList, tokenSource);
+            WaitTaskFinished(taskList.ToList(), tokenSource);
 
             taskList.ForEach(task => { task.Dispose(); });
         }
@@ -250,7 +255,11 @@ namespace X.CommLib.Threader
                     cancellationToken));
 
             var taskList = new List<Task<IEnumerable<TResult>>>(resultTasks);
-            taskFactory.ContinueWhenAll(taskList.ToArray(), stopTasks => { tokenSource.Cancel(); }, cancellationToken);
+            _finishedCount = 0;
+            if (taskList.Count > 0)
+            {
+                taskFactory.ContinueWhenAll(taskList.ToArray(), stopTasks => { tokenSource.Cancel(); }, cancellationToken);
+            }
             var progressTasks = taskList.ConvertAll(task => (Task)task);
             StartTaskMonitor(needStopFunc, progressTasks, cancellationToken, tokenSource);
             return taskList;
@@ -356,12 +365,14 @@ namespace X.CommLib.Threader
                         break;
                     }
                     inputData = inputSource.Dequeue();
-                    var current = inputSource.Count;
-                    SendProgressChangedEvent(amount - current, amount);
                 }
                 cancellationToken.ThrowIfCancellationRequested();
                 var result = ExecutTaskWorkFunc(func, inputData, maxError, cancellationToken);
                 resultList.Add(result);
+                lock (inputSource)
+                {
+                    SendProgressChangedEvent(++_finishedCount, amount);
+                }
                 cancellationToken.ThrowIfCancellationRequested();
             }
             return resultList;
