@@ -78,7 +78,7 @@ namespace X.CommLib.Securities
                     provider = "RSAProtectedConfigurationProvider";
                     break;
                 case ProviderType.Dpapi:
-                    provider = "DPAPIProtectedConfigurationProvider";
+                    provider = "DataProtectionConfigurationProvider";
                     break;
                 default:
                     throw new System.NotSupportedException($"未提供支持的加密类型：{type}");
