@@ -4,6 +4,7 @@
  * (CommandLineToArgvW) and User32.dll (SetForegroundWindow, ShowWindowAsync).
  * X.CommLib.dll.config maps those DLL names to this library (libwinapi.so).
  */
+#include <errno.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -31,7 +32,7 @@ long StrFormatByteSize(long long size, char *buffer, int bufferSize)
 }
 
 /* kernel32: a symbolic link to a file or directory (the flag only matters on Windows).
- * Returns 0 on failure with errno set, which Marshal.GetLastWin32Error reports. */
+ * Returns 0 on failure with the Windows error code in errno, which Marshal.GetLastWin32Error reports. */
 char CreateSymbolicLink(const char *symlinkFileName, const char *targetFileName, int flags)
 {
     char *link = strdup(symlinkFileName), *target = strdup(targetFileName), *p;
@@ -40,6 +41,11 @@ char CreateSymbolicLink(const char *symlinkFileName, const char *targetFileName,
     int result = symlink(target, link);
     free(link);
     free(target);
+    if (result != 0)
+        errno = errno == EEXIST ? 183 /* ERROR_ALREADY_EXISTS */
+            : errno == ENOENT || errno == ENOTDIR ? 3 /* ERROR_PATH_NOT_FOUND */
+            : errno == EACCES || errno == EPERM || errno == EROFS ? 5 /* ERROR_ACCESS_DENIED */
+            : errno;
     return result == 0;
 }
 
