@@ -248,6 +248,7 @@ namespace X.CommLib.Threader
             var inputSource = new Queue<TInput>(sources);
             var cancellationToken = tokenSource.Token;
             var amount = inputSource.Count();
+            _finishedCount = 0;
             var taskFactory = new TaskFactory(cancellationToken);
             var resultTasks = Array.ConvertAll(taskIndexes, index =>
                 taskFactory.StartNew(() =>
@@ -255,7 +256,6 @@ namespace X.CommLib.Threader
                     cancellationToken));
 
             var taskList = new List<Task<IEnumerable<TResult>>>(resultTasks);
-            _finishedCount = 0;
             if (taskList.Count > 0)
             {
                 taskFactory.ContinueWhenAll(taskList.ToArray(), stopTasks => { tokenSource.Cancel(); }, cancellationToken);
