@@ -1,0 +1,52 @@
+using System;
+using X.CommLib.Miscellaneous;
+using Xunit;
+
+namespace Tests.XCommLib.Miscellaneous
+{
+    public class ValueStoreTests
+    {
+        [Fact]
+        public void JsonDatasSavesAndLoadsTypedValues()
+        {
+            using (var dir = new TempDir())
+            {
+                var path = dir.File("sub/values.json");
+                var when = new DateTime(2024, 1, 2, 3, 4, 5);
+                var json = new JsonDatas();
+                json.Initialize(path);
+                json.SetValue("name", "排名");
+                json.SetValue("count", 3);
+                json.SetValue("when", when);
+                json.Save();
+
+                var loaded = new JsonDatas();
+                loaded.LoadFromFile(path);
+                Assert.Equal("排名", loaded.GetValue("NAME", ""));
+                Assert.Equal(3, loaded.GetValue("count", 0));
+                Assert.Equal(when, loaded.GetValue("when", DateTime.MinValue));
+                Assert.Equal(-1, loaded.GetValue("missing", -1));
+            }
+        }
+
+        [Fact]
+        public void XmlValuesCoreSavesAndLoadsValuesAsText()
+        {
+            using (var dir = new TempDir())
+            {
+                var path = dir.File("sub/settings.xml");
+                var core = new XMLValuesCore(path, "settings");
+                string changed = null;
+                core.OnPropertyValueChangedEvent += (sender, e) => changed = e.PropertyName;
+                core["domain"] = "<a href='x'>example.com</a>";
+                core.Save();
+                Assert.Equal("domain", changed);
+
+                var loaded = new XMLValuesCore(path, "settings");
+                Assert.Equal("<a href='x'>example.com</a>", loaded["domain"]);
+                Assert.Equal("none", loaded.GetProperty("missing", "none"));
+                Assert.Throws<System.IO.FileNotFoundException>(() => new XMLValuesCore("settings").Save());
+            }
+        }
+    }
+}

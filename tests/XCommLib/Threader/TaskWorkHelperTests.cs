@@ -1,0 +1,39 @@
+using System;
+using System.Linq;
+using System.Threading;
+using X.CommLib.Threader;
+using Xunit;
+
+namespace Tests.XCommLib.Threader
+{
+    public class TaskWorkHelperTests
+    {
+        [Fact]
+        public void WorkRunsOnSeveralTasks_AWorkThatKeepsFailingStopsTheRunWithItsError()
+        {
+            var helper = new TaskWorkHelper();
+            var threads = new System.Collections.Concurrent.ConcurrentDictionary<int, bool>();
+            var squares = helper.RunTaskWorks((int n, CancellationToken token) =>
+            {
+                threads[Thread.CurrentThread.ManagedThreadId] = true;
+                Thread.Sleep(20);
+                return n * n;
+            }, Enumerable.Range(1, 12), taskNumber: 3);
+            Assert.Equal(Enumerable.Range(1, 12).Select(n => n * n), squares.OrderBy(n => n));
+            Assert.True(threads.Count > 1);
+
+            int tries = 0;
+            var error = Assert.Throws<AggregateException>(() => helper.RunTaskWorks((int n, CancellationToken token) =>
+            {
+                if (n == 5)
+                {
+                    Interlocked.Increment(ref tries);
+                    throw new InvalidOperationException("第5项失败");
+                }
+                return n;
+            }, Enumerable.Range(1, 12), taskNumber: 3, maxError: 2));
+            Assert.Equal("第5项失败", error.Flatten().InnerExceptions.Single().Message);
+            Assert.Equal(2, tries);
+        }
+    }
+}
