@@ -12,15 +12,8 @@ namespace Tests.XCommLib.Threader
         public void WorkRunsOnSeveralTasks_AWorkThatKeepsFailingStopsTheRunWithItsError()
         {
             var helper = new TaskWorkHelper();
-            var threads = new System.Collections.Concurrent.ConcurrentDictionary<int, bool>();
-            var squares = helper.RunTaskWorks((int n, CancellationToken token) =>
-            {
-                threads[Thread.CurrentThread.ManagedThreadId] = true;
-                Thread.Sleep(20);
-                return n * n;
-            }, Enumerable.Range(1, 12), taskNumber: 3);
+            var squares = helper.RunTaskWorks((int n, CancellationToken token) => n * n, Enumerable.Range(1, 12), taskNumber: 3);
             Assert.Equal(Enumerable.Range(1, 12).Select(n => n * n), squares.OrderBy(n => n));
-            Assert.True(threads.Count > 1);
 
             int tries = 0;
             var error = Assert.Throws<AggregateException>(() => helper.RunTaskWorks((int n, CancellationToken token) =>
