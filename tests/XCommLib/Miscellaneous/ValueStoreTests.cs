@@ -48,5 +48,20 @@ namespace Tests.XCommLib.Miscellaneous
                 Assert.Throws<System.IO.FileNotFoundException>(() => new XMLValuesCore("settings").Save());
             }
         }
+
+        [Fact]
+        public void LocalInfoStoreReadsDataBackOnlyWhileItIsFresh()
+        {
+            using (var dir = new TempDir())
+            {
+                var store = new LocalInfoStore<string[]>("keywords", dir.Path);
+                store.StoreData(new[] {"seo", "排名"}, DateTime.Now.AddHours(-2));
+
+                Assert.Equal(new[] {"seo", "排名"}, store.ReadData(TimeSpan.FromHours(3)));
+                Assert.Null(store.ReadData(TimeSpan.FromHours(1)));
+                store.Clean();
+                Assert.Equal(new[] {"none"}, store.ReadData(new[] {"none"}));
+            }
+        }
     }
 }
