@@ -34,10 +34,10 @@ namespace Tests.XCommLib.Logs
                 var file = Directory.GetFiles(dir.Path, "*.log").Single();
                 Assert.Equal(DateTime.Today, LogHelper.ParseLogDateTime(file));
 
-                var logs = LogParser.ReadAllLogs(file);
+                // Other tests may log meanwhile; only this test's writer counts.
+                var logs = LogParser.ReadAllLogs(file).Where(entry => entry.Writer == "LogHelperTests").ToArray();
                 Assert.Equal(2, logs.Length);
                 Assert.Equal(LoggingType.Warn, logs[0].Type);
-                Assert.Equal("LogHelperTests", logs[0].Writer);
                 Assert.Equal("第一条", logs[0].Message);
                 Assert.Equal(LoggingType.Error, logs[1].Type);
                 Assert.StartsWith("出错了", logs[1].Message);
