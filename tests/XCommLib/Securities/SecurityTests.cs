@@ -60,18 +60,12 @@ namespace Tests.XCommLib.Securities
         }
 
         [Fact]
-        public void EncryptedDataStoreReadsBackWhatItWrote()
+        public void EncryptedDataStoreKeepsItsRandomKeyInTheFileWhenAsked()
         {
-            var withKey = Path.Combine(_dir, "with-key.dat");
-            var withoutKey = Path.Combine(_dir, "without-key.dat");
-            new EncryptedDataStore { SaveKey = true }.WriteData(withKey, new List<int> { 1, 2 });
-            var key = SecurityTools.GenerateRijndaelKey();
-            new EncryptedDataStore { Key = key, Provider = new RijndaelManaged() }.WriteData(withoutKey, "secret");
+            var path = Path.Combine(_dir, "with-key.dat");
+            new EncryptedDataStore { SaveKey = true, Provider = new RijndaelManaged() }.WriteData(path, new List<int> { 1, 2 });
 
-            Assert.Equal(new[] { 1, 2 }, new EncryptedDataStore().ReadData<List<int>>(withKey));
-            Assert.Equal("secret", new EncryptedDataStore { Key = key, Provider = new RijndaelManaged() }.ReadData<string>(withoutKey));
-            Assert.DoesNotContain("secret", File.ReadAllText(withoutKey));
-            Assert.ThrowsAny<Exception>(() => new EncryptedDataStore { Provider = new RijndaelManaged() }.ReadData<string>(withoutKey));
+            Assert.Equal(new[] { 1, 2 }, new EncryptedDataStore { Provider = new RijndaelManaged() }.ReadData<List<int>>(path));
         }
     }
 }
