@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Text;
 using X.CommLib.IO;
 using Xunit;
@@ -85,6 +86,24 @@ namespace Tests.XCommLib.IO
             Assert.Equal("2.28 MB", FileSize.GetFormatSize(2400016));
             Assert.Equal(0, new FileSize(Path.Combine(_dir, "none")).TryCountSize());
             Assert.Throws<FileNotFoundException>(() => new DirectorySize(Path.Combine(_dir, "none")).CountSize());
+        }
+
+        [Fact]
+        public void EncodingConverterRewritesGbkFilesAsUtf8()
+        {
+            var gbk = Encoding.GetEncoding(936);
+            var gbkFile = Path.Combine(_dir, "sub", "a.cs");
+            Directory.CreateDirectory(Path.GetDirectoryName(gbkFile));
+            File.WriteAllBytes(gbkFile, gbk.GetBytes("// 中文注释"));
+            var utf8File = Write("b.txt", "已是 UTF-8");
+            var utf8Bytes = File.ReadAllBytes(utf8File);
+
+            new FileEncodingConverter().ConvertSolution(".cs;.txt", _dir, gbk);
+
+            Assert.Equal(new byte[] { 0xEF, 0xBB, 0xBF }, File.ReadAllBytes(gbkFile).Take(3));
+            Assert.Equal("// 中文注释", File.ReadAllText(gbkFile, Encoding.UTF8));
+            Assert.Equal(utf8Bytes, File.ReadAllBytes(utf8File));
+            Assert.False(new FileEncodingConverter().ConvertFileToUtf8(gbkFile));
         }
 
         [Fact]
