@@ -331,7 +331,6 @@ namespace X.CommLib.DbTools
         public Action<string> ExecuteSqlCallback { get; set; }
         public T ExecuteScalar<T>( string commandSql, DbConnection connection, DbTransaction transaction = null, T defaultValue = default )
         {
-            ExecuteSqlCallback?.Invoke(commandSql);
             object scalar = ExecuteScalar(connection, commandSql, transaction);
             // A null or unconvertible scalar is handed to ObjectDetailOutput.Convert together with
             // defaultValue.
@@ -624,9 +623,8 @@ namespace X.CommLib.DbTools
             try
             {
                 DataTable dataTable = conn.GetSchema("Tables");
-                // Only rows typed exactly 'TABLE' are returned. UserTableIsExist also accepts
-                // 'BASE TABLE', so the two may disagree on some engines.
-                DataRow[] userTableRows = dataTable.Select("TABLE_TYPE = 'TABLE'");
+                // 'TABLE' or 'BASE TABLE' (MySQL), as in UserTableIsExist.
+                DataRow[] userTableRows = dataTable.Select("TABLE_TYPE = 'TABLE' OR TABLE_TYPE = 'BASE TABLE'");
                 List<string> tableNameList = new List<string>();
                 foreach ( DataRow userTableRow in userTableRows )
                 {
@@ -1205,12 +1203,12 @@ namespace X.CommLib.DbTools
             return conn;
         }
 
-        public int ExecuteScalar( TConnection connection, string commandSql, TTransaction transaction = default )
+        public object ExecuteScalar( TConnection connection, string commandSql, TTransaction transaction = default )
         {
             return RunSqlCommand(connection, command =>
             {
                 command.CommandText = commandSql;
-                return command.ExecuteNonQuery();
+                return command.ExecuteScalar();
             } ,
                 transaction);
         }

@@ -18,9 +18,9 @@ namespace X.CommLib.DbTools
         #region  重载基方法
         public override DataColumn CreateUniqueDataColumn(string columnName, Type columnType, bool autoIncrement = false)
         {
-            // Unique columns default to a maximum length of 255, which keeps strings under the
-            // varchar limit in GetSqlDataTypeString.
-            return CreateUniqueDataColumn(columnName, columnType, 255, autoIncrement);
+            // Unique string columns default to a maximum length of 255, which keeps them under the
+            // varchar limit in GetSqlDataTypeString; other types take no length.
+            return CreateUniqueDataColumn(columnName, columnType, columnType == typeof(string) ? 255 : -1, autoIncrement);
         }
 
         public DataColumn CreateUniqueDataColumn(string columnName, Type columnType, int maxLength, bool autoIncrement = false)

@@ -49,10 +49,10 @@ namespace X.CommLib.DbTools
             sb.AppendLine("PRAGMA writable_schema=1;");
             foreach (var item in columnsName)
             {
-               // REPLACE swaps every occurrence of the old text in the matching object's SQL, and
-               // pairs apply in order: renaming a→b then b→c leaves c. The name match ignores
-               // case.
-               var sql = string.Format("UPDATE sqlite_master SET SQL=REPLACE(SQL, '{0}', '{1}') WHERE name='{2}' COLLATE NOCASE ;", QuoteLiteral(item.Key), QuoteLiteral(item.Value), QuoteLiteral(tableName));
+               // REPLACE swaps the quoted column name as this tool writes it ([name], and "name" in
+               // the primary key), so a longer name that contains it is kept; pairs apply in
+               // order: renaming a→b then b→c leaves c. The name match ignores case.
+               var sql = string.Format("UPDATE sqlite_master SET SQL=REPLACE(REPLACE(SQL, '{0}', '{1}'), '{2}', '{3}') WHERE name='{4}' COLLATE NOCASE ;", QuoteLiteral(FormatColumnName(item.Key)), QuoteLiteral(FormatColumnName(item.Value)), QuoteLiteral(FormatPrimaryKeyName(item.Key)), QuoteLiteral(FormatPrimaryKeyName(item.Value)), QuoteLiteral(tableName));
                sb.AppendLine(sql);
             }
             // Switched off in the same batch, so schema writing stays enabled only while these
@@ -304,7 +304,6 @@ namespace X.CommLib.DbTools
         public string Escape(string data)
         {
             data = data.Replace("'", "''"); //如果值中已经包含了单引号   
-            data = data.Replace("\\", "\\\\"); //如果有反斜杠   
             return data;
         }
         /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using System.Data.SQLite;
 using X.CommLib.Logs;
@@ -6,14 +7,25 @@ namespace X.CommLib.DbTools
 {
     public abstract class SqliteMemoryDataManager : SqliteDataManagerBase
     {
+        /// <summary>
+        /// 本管理器的共享内存数据库
+        /// </summary>
+        private readonly string _memoryUri = $"file:{Guid.NewGuid():N}?mode=memory&cache=shared";
+
+        /// <summary>
+        /// 保持内存数据库存在的连接
+        /// </summary>
+        private SQLiteConnection _keepConnection;
+
         protected SqliteMemoryDataManager(ReaderWriterLockSlim lockSlim) : base(lockSlim)
         {
         }
 
         public void Load()
         {
-            // Each OpenConnection call gets a fresh in-memory connection, so tables created here
-            // exist only on the connection that InitDb opened and then disposed.
+            // Every connection opens the same shared in-memory database, which lives as long as
+            // the connection kept here stays open, so the tables InitDb makes stay.
+            _keepConnection = _keepConnection ?? OpenConnection();
             InitDb();
         }
 
@@ -23,9 +35,7 @@ namespace X.CommLib.DbTools
         /// <returns></returns>
         public override SQLiteConnection GetConnection()
         {
-            var dbTool = new SqliteDbTool();
-            var connection = dbTool.CreateMemoryConnection(string.Empty);
-            return connection;
+            return new SQLiteConnection($"FullUri={_memoryUri}");
         }
     }
 }

@@ -13,7 +13,7 @@ namespace X.CommLib.Miscellaneous
         /// <param name="obj"></param>
         public static void DisposeObject(object obj)
         {
-            if (obj == null) return;
+            if (obj == null || !Marshal.IsComObject(obj)) return;
             Marshal.FinalReleaseComObject(obj);
             obj = null;
             System.GC.Collect();
@@ -26,7 +26,7 @@ namespace X.CommLib.Miscellaneous
         /// <param name="obj"></param>
         public static void ReleaseObject(object obj)
         {
-            if (obj == null) return;
+            if (obj == null || !Marshal.IsComObject(obj)) return;
             try
             {
                 Marshal.ReleaseComObject(obj);

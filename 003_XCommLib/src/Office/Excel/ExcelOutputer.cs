@@ -178,17 +178,7 @@ namespace X.CommLib.Office.Excel
 
         private static void ReleaseObject(object obj)
         {
-            try
-            {
-                Marshal.ReleaseComObject(obj);
-
-            }
-            finally
-            {
-
-                obj = null;
-            }
-
+            ComObjectDisposeHelper.ReleaseObject(obj);
         }
         private void SaveExcelFile(Workbook workbook, string filePath)
         {
@@ -215,9 +205,10 @@ namespace X.CommLib.Office.Excel
             // 10.
             int height = datas.Length / columnLen;
             var datasCell = sheet.Range[sheet.Cells[1, 1], sheet.Cells[height, columnLen]];
-            // The whole block is written in one assignment instead of cell by cell.
-            datasCell.Value2 = datas;
+            // The block is formatted as text first, so text that looks like a number stays text,
+            // then written in one assignment instead of cell by cell.
             datasCell.NumberFormat = "@";
+            datasCell.Value2 = datas;
 
             FormatCells(sheet, height, dataReader);
             datasCell.EntireColumn.AutoFit();// 自动调整列宽 
