@@ -5,7 +5,7 @@ set -uo pipefail
 cd "$(dirname "$0")/.."
 
 # --- Debian packages ---
-packages="mono-complete xvfb libsqlite3-0"
+packages="mono-complete xvfb libsqlite3-0 mariadb-server"
 missing=""
 for p in $packages; do dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"; done
 if [ -n "$missing" ]; then
@@ -13,6 +13,21 @@ if [ -n "$missing" ]; then
 fi
 
 # --- services the tests need ---
+# MariaDB for the MySQL tests: a throw-away server on 127.0.0.1 (first free port from 3307) with
+# the database ranktracker_test and the account ranktracker; the tests read RANKTRACKER_TEST_MYSQL.
+mysql_dir=$(mktemp -d)
+mysql_port=3307
+while (exec 3<>"/dev/tcp/127.0.0.1/$mysql_port") 2>/dev/null; do mysql_port=$((mysql_port + 1)); done
+mysql_stop() { [ -f "$mysql_dir/mysqld.pid" ] && kill "$(cat "$mysql_dir/mysqld.pid")" && sleep 2; rm -rf "$mysql_dir"; }
+trap mysql_stop EXIT
+mariadb-install-db --user="$(id -un)" --datadir="$mysql_dir/data" --auth-root-authentication-method=normal >"$mysql_dir/install.log" 2>&1 || { cat "$mysql_dir/install.log"; exit 1; }
+/usr/sbin/mariadbd --no-defaults --user="$(id -un)" --datadir="$mysql_dir/data" --socket="$mysql_dir/mysqld.sock" \
+  --pid-file="$mysql_dir/mysqld.pid" --bind-address=127.0.0.1 --port="$mysql_port" --log-error="$mysql_dir/error.log" &
+for _ in $(seq 60); do mariadb-admin --no-defaults --socket="$mysql_dir/mysqld.sock" -u root ping >/dev/null 2>&1 && break; sleep 1; done
+mariadb --no-defaults --socket="$mysql_dir/mysqld.sock" -u root -e "CREATE DATABASE ranktracker_test CHARACTER SET utf8mb4;
+  CREATE USER 'ranktracker'@'127.0.0.1' IDENTIFIED BY 'ranktracker';
+  GRANT ALL ON ranktracker_test.* TO 'ranktracker'@'127.0.0.1';" || { cat "$mysql_dir/error.log"; exit 1; }
+export RANKTRACKER_TEST_MYSQL="Server=127.0.0.1;Port=$mysql_port;Database=ranktracker_test;Uid=ranktracker;Pwd=ranktracker"
 
 # --- build ---
 dotnet build RankTracker.slnx -nologo -v q -clp:ErrorsOnly || exit 1
