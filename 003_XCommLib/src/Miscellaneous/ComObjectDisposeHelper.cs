@@ -8,7 +8,7 @@ namespace X.CommLib.Miscellaneous
     public class ComObjectDisposeHelper
     {
         /// <summary>
-        /// 释放 COM 对象
+        /// 释放 COM 对象（null 与非 COM 对象不处理）
         /// </summary>
         /// <param name="obj"></param>
         public static void DisposeObject(object obj)
@@ -21,7 +21,7 @@ namespace X.CommLib.Miscellaneous
         }
 
         /// <summary>
-        /// 对象释放引用减一，最低为0
+        /// 对象释放引用减一，最低为0（null 与非 COM 对象不处理）
         /// </summary>
         /// <param name="obj"></param>
         public static void ReleaseObject(object obj)
