@@ -96,7 +96,7 @@ namespace Tests.PublishTools
             Directory.CreateDirectory(Path.Combine(app, "Docs"));
             File.Copy(Path.Combine(Data, "App", "Docs", "混淆.nrproj"), Path.Combine(app, "Docs", "混淆.nrproj"));
 
-            new DotNetReactor().BuildProject(Path.Combine(app, "Docs", "混淆.nrproj"));
+            new X.CommLib.PublishTools.DotNetReactor().BuildProject(Path.Combine(app, "Docs", "混淆.nrproj"));
 
             Assert.True(File.Exists(Path.Combine(app, "Protected", "App.exe")));
         }

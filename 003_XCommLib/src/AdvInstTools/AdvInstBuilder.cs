@@ -123,7 +123,7 @@ namespace X.CommLib.AdvInstTools
 				}
 				// One tool invocation per file, so a failure stops at that file, and the earlier
 				// files stay added.
-				CommandLineArgParser parser = new CommandLineArgParser(new string[0], string.Empty);
+				CommandLineArgParser parser = new CommandLineArgParser(new string[0], string.Empty, " ");
 				parser.AddArg(appDir, filePath);
 				string[] commands = {BuildCommand("edit"), BuildCommand("AddFile", parser)};
 				BuildResult result = RumAdvInstallCommand(commands);
@@ -424,7 +424,7 @@ namespace X.CommLib.AdvInstTools
 			var cidValue = GetFullCidValue("BuildComponent");
 			XmlNode node =
 				SelectSingleXmlNode(
-					string.Format("DOCUMENT/COMPONENT[@cid='{0}']/ROW[@BuildKey='{1}']", cidValue, buildName));
+					string.Format("DOCUMENT/COMPONENT[@cid='{0}']/ROW[@BuildName='{1}']", cidValue, buildName));
 			return node;
 		}
 
@@ -580,8 +580,6 @@ namespace X.CommLib.AdvInstTools
 			var buildNames = buildName == null ? this.GetBuildNames() : new[] { buildName };
 			foreach (var itemBuildName in buildNames)
 			{
-				// Matched by BuildKey, while GetBuildNames returns BuildName values, so this works
-				// only where the two are equal.
 				XmlNode node = this.GetBuildComponentXmlNode(itemBuildName);
 				if (node == null)
 				{
@@ -1019,7 +1017,7 @@ namespace X.CommLib.AdvInstTools
 		private CommandLineArgParser CreateArguments()
 		{
 			// All arguments made here are written with a "-" prefix, as in -buildname Name.
-			return new CommandLineArgParser(new string[0], "-");
+			return new CommandLineArgParser(new string[0], "-", " ");
 		}
 
 		/// <summary>

@@ -36,7 +36,7 @@ namespace X.CommLib.PublishTools
             {
                 builder.IncreaseVersion();
             }
-            PublishSetup(configPath);
+            BuildSetupPackage(configPath, Path.GetDirectoryName(configPath), builder.Version);
         }
         /// <summary>
         /// 发布安装包

@@ -28,7 +28,6 @@ namespace X.CommLib.PublishTools
             var appPath = GetAppPath();
 
             var args = new Miscellaneous.CommandLineArgParser("-", " ", true);
-            args.AppPath = appPath;
             args.AddArg("project", projectFilePath);
             var startInfo = Consoles.ConsoleCommand.CreateConsoleAppStartInfo(appPath, args.ArgString, directory);
 
@@ -37,10 +36,10 @@ namespace X.CommLib.PublishTools
             {
                 throw new NotSupportedException("启动编译程序失败");
             }
-            // Output is read only after the process exits, so a large output could fill the pipe
-            // buffer before ReadToEnd runs.
-            process.WaitForExit();
+            // Output is read to the end before waiting, so a large output cannot fill the pipe
+            // buffer and block the tool.
             var message = process.StandardOutput.ReadToEnd().Trim();
+            process.WaitForExit();
             // Success is judged by the final line of output, not by the exit code; the pattern is
             // anchored at the end of the trimmed text.
             var buildSuccessfully = Regex.IsMatch(message, "- Successfully Protected!$");
