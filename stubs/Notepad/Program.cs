@@ -1,5 +1,6 @@
-// Stand-in for Windows Notepad (Notepad.exe, found on the PATH): "Notepad.exe <file>" shows the
-// file's text in a window for editing and writes it back to the file when the window closes.
+// Stand-in for Windows Notepad (Notepad.exe, started by the launcher of that name on the PATH):
+// "Notepad.exe <file>" shows the file's text in a window for editing and writes it back to the
+// file when the window closes.
 using System;
 using System.IO;
 using System.Windows.Forms;
