@@ -34,6 +34,11 @@ namespace X.CommLib.Properties
         /// </summary>
         internal static CultureInfo Culture { get; set; }
 
+        /// <summary>
+        /// FreeFileSync 批处理模板（%sourceDirectory% 与 %targetDirectory% 待填写）
+        /// </summary>
+        internal static byte[] BatchRunTemplate => (byte[])ResourceManager.GetObject("BatchRunTemplate", Culture);
+
         internal static string AdvInstBuilder_AddFileDoesntExist => ResourceManager.GetString("AdvInstBuilder_AddFileDoesntExist", Culture);
 
         internal static string AdvInstBuilder_AddFiles => ResourceManager.GetString("AdvInstBuilder_AddFiles", Culture);
