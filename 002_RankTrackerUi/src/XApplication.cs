@@ -1,9 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using DevExpress.UserSkins;
-using DevExpress.Skins;
-
 using X.CommLib.Ctrl.Forms;
 using X.CommLib.Logs;
 using X.CommLib.Reporting;
@@ -12,9 +9,7 @@ using RankTracker.Ui.Datas;
 using RankTracker.Ui.Main;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
-using DevExpress.Data.Linq.Helpers;
 using System.Linq.Expressions;
-using DevExpress.Data.Linq;
 
 namespace RankTracker.Ui
 {

@@ -1,6 +1,4 @@
 using System.Windows.Forms;
-using DevExpress.UserSkins;
-using DevExpress.Skins;
 using DevExpress.XtraGrid;
 using System.Drawing;
 
