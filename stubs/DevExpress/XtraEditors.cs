@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using System.Windows.Forms.VisualStyles;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
@@ -47,11 +48,51 @@ namespace DevExpress.XtraEditors
         public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton) => MessageBox.Show(owner, text, caption, buttons, icon, defaultButton);
     }
 
+    /// <summary>
+    /// Push button that draws its text on one centred line (Mono's own button drops a line taller
+    /// than the button's inner area, as a 9pt CJK line in a 23 px button).
+    /// </summary>
     public class BaseButton : Button
     {
-        public BaseButton()
+        private bool hot;
+        private bool pressed;
+
+        protected override void OnMouseEnter(EventArgs e)
         {
-            UseVisualStyleBackColor = true;
+            hot = true;
+            base.OnMouseEnter(e);
+            Invalidate();
+        }
+
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            hot = false;
+            base.OnMouseLeave(e);
+            Invalidate();
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            pressed = e.Button == MouseButtons.Left;
+            base.OnMouseDown(e);
+            Invalidate();
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            pressed = false;
+            base.OnMouseUp(e);
+            Invalidate();
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            var state = !Enabled ? PushButtonState.Disabled : pressed && hot ? PushButtonState.Pressed
+                : hot ? PushButtonState.Hot : IsDefault || Focused ? PushButtonState.Default : PushButtonState.Normal;
+            ButtonRenderer.DrawButton(e.Graphics, ClientRectangle, state);
+            TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle, Enabled ? ForeColor : SystemColors.GrayText,
+                TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine);
+            if (Focused && ShowFocusCues) ControlPaint.DrawFocusRectangle(e.Graphics, Rectangle.Inflate(ClientRectangle, -4, -4));
         }
     }
 

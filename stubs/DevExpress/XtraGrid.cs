@@ -276,6 +276,7 @@ namespace DevExpress.XtraGrid
             var focused = CurrentCell == null ? -1 : ListIndex(CurrentCell.RowIndex);
             Reload();
             if (focused >= 0) FocusRow(Array.IndexOf(order, focused));
+            else FocusedRow = InvalidRowHandle;
         }
 
         /// <summary>Row order for the sort column; a Custom column asks the view's CustomColumnSort.</summary>

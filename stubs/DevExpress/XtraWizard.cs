@@ -115,6 +115,7 @@ namespace DevExpress.XtraWizard
         {
             base.OnCreateControl();
             if (selectedPage == null) ShowPage(WalkedPages.FirstOrDefault());
+            PerformLayout();
         }
 
         private void ShowPage(BaseWizardPage page)
