@@ -2,7 +2,8 @@
 # each engine's own result page layout, as its searcher in RankTracker.Core reads it.
 """Each site function takes (path, query, engine) and returns (status, headers, body).
 
-query maps a parameter to its first value; engine.find(words) gives the matching pages."""
+query maps a parameter to its value; engine.find(query) gives the matching pages, best first,
+and engine.host is the host asked."""
 
 import base64
 import html
@@ -194,18 +195,87 @@ def sm(path, query, engine):
     return ok(html_page(q + " - 神马搜索", '<div id="results">\n%s</div>' % "".join(items)))
 
 
-# --- Baidu ---
+# --- Baidu: www.baidu.com, and m.baidu.com and wap.baidu.com for the mobile searchers ---
 
-def link_token(url):
-    return base64.urlsafe_b64encode(url.encode("utf-8")).decode("ascii").rstrip("=")
+def baidu_link(host, url):
+    """The jump link that stands for a result's address on Baidu's pages."""
+    token = base64.urlsafe_b64encode(url.encode("utf-8")).decode("ascii").rstrip("=")
+    return "http://%s/link?url=%s" % (host, token)
 
 
-def link_target(token):
-    token += "=" * (-len(token) % 4)
-    return base64.urlsafe_b64decode(token.encode("ascii")).decode("utf-8")
+def baidu_jump(query):
+    """/link?url= redirects to the address it stands for."""
+    token = query.get("url", "")
+    try:
+        return redirect(base64.urlsafe_b64decode((token + "=" * (-len(token) % 4)).encode("ascii")).decode("utf-8"))
+    except ValueError:
+        return not_found()
+
+
+def baidu(path, query, engine):
+    if path == "/link":
+        return baidu_jump(query)
+    if path != "/s":
+        return not_found()
+    q = query.get("wd", "")
+    rn = 50 if query.get("rn") == "50" else PAGE_SIZE
+    pn = max(to_int(query.get("pn"), 0), 0)
+    hits, more = page_of(engine.find(q), pn, rn)
+    items = "".join(
+        '<div class="result c-container" id="%d"><h3 class="t"><a href="%s" target="_blank">%s</a></h3>'
+        '<div class="c-abstract">%s</div><div class="f13"><a class="c-showurl" href="%s">%s</a></div></div>\n'
+        % (pn + i + 1, esc(baidu_link(engine.host, p.url)), mark(p.title, q.split()), esc(p.text),
+           esc(baidu_link(engine.host, p.url)), esc(p.url.split("://", 1)[1])) for i, p in enumerate(hits))
+
+    def link(offset, text, cls=""):
+        params = {"wd": q, "pn": offset, "ie": "utf-8"}
+        if rn != PAGE_SIZE:
+            params["rn"] = rn
+        return '<a href="/s?%s"%s>%s</a>' % (esc(urlencode(params)), cls, text)
+
+    nav = []
+    if pn > 0:
+        nav.append(link(max(pn - rn, 0), "&lt;上一页", ' class="n"'))
+    if more:
+        nav.append(link(pn + rn, "下一页&gt;", ' class="n"'))
+    body = '<div id="content_left">\n%s</div>\n<div id="page">%s</div>' % (items, "".join(nav))
+    return ok(html_page(q + "_百度搜索", body))
+
+
+def mobile_baidu(path, query, engine):
+    if path == "/link":
+        return baidu_jump(query)
+    if path != "/s":
+        return not_found()
+    q = query.get("word", "")
+    pn = max(to_int(query.get("pn"), 0), 0)
+    hits, more = page_of(engine.find(q), pn)
+    items = "".join(
+        '<div class="result c-result" order="%d"><a class="c-blocka" href="%s"><h3 class="c-title">%s</h3></a>'
+        '<div class="c-abstract">%s</div><span class="c-showurl">%s</span></div>\n'
+        % (i + 1, esc(baidu_link(engine.host, p.url)), mark(p.title, q.split()), esc(p.text), esc(p.host))
+        for i, p in enumerate(hits))
+
+    def link(offset, text, cls):
+        params = {"word": q, "pn": offset}
+        if query.get("from"):
+            params["from"] = query["from"]
+        return '<a class="%s" href="/s?%s">%s</a>' % (cls, esc(urlencode(params)), text)
+
+    # The first page has only a next link (new-nextpage-only), later ones a previous one too.
+    nav = []
+    if pn > 0:
+        nav.append(link(max(pn - PAGE_SIZE, 0), "上一页", "new-prevpage"))
+    if more:
+        nav.append(link(pn + PAGE_SIZE, "下一页", "new-nextpage" if pn > 0 else "new-nextpage-only"))
+    body = '<div id="results">\n%s</div>\n<div id="page-controller">%s</div>' % (items, "".join(nav))
+    return ok(html_page(q + " - 百度", body))
 
 
 SITES = {
+    "www.baidu.com": baidu,
+    "m.baidu.com": mobile_baidu,
+    "wap.baidu.com": mobile_baidu,
     "cn.bing.com": bing,
     "global.bing.com": bing,
     "www.google.com": google,
