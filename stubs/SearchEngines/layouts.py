@@ -161,7 +161,7 @@ def sogou(path, query, engine):
 # --- SM: m.sm.cn ---
 
 def sm_encode(text):
-    """SM writes titles with every character XORed with 1, decoded in the page by
+    """SM writes titles with every character XORed with 1, followed by the marker text
     sm.helper.deutf8. The coded text stands in the page as it is (the searcher reads it without
     decoding entities), so a title whose code would hold '<' or '&' is written plain."""
     coded = "".join(chr(ord(c) ^ 1) for c in text)
@@ -184,7 +184,7 @@ def sm(path, query, engine):
         title = mark(p.title, q.split())
         coded = sm_encode(title)
         if coded is not None:
-            title = '<span class="t">%s</span><script>sm.helper.deutf8(".t")</script>' % coded
+            title = '<span class="t">%s</span><span class="d" style="display:none">sm.helper.deutf8</span>' % coded
         jump = "http://m.sm.cn/tc?" + urlencode({"src": p.url, "from": "smor"})
         # The searcher takes the href as it stands: '&' is not written as an entity.
         items.append('<div class="article"><a href="%s">%s</a><p>%s</p><div class="host">%s</div></div>\n'
