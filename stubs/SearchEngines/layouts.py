@@ -8,7 +8,7 @@ and engine.host is the host asked."""
 import base64
 import html
 import uuid
-from urllib.parse import quote, urlencode
+from urllib.parse import urlencode
 
 PAGE_SIZE = 10
 
