@@ -10,9 +10,9 @@ namespace ADODB
             IsOpen = true;
         }
 
-        public string ConnectionString { get; }
+        internal string ConnectionString { get; }
 
-        public bool IsOpen { get; private set; }
+        internal bool IsOpen { get; private set; }
 
         public void Close()
         {

@@ -166,8 +166,8 @@ namespace Microsoft.Office.Interop.Excel
             LastColumn = lastColumn;
         }
 
-        public int Row { get; }
-        public int Column { get; }
+        internal int Row { get; }
+        internal int Column { get; }
         internal int LastRow { get; }
         internal int LastColumn { get; }
 
