@@ -92,7 +92,8 @@ namespace Tests.PublishTools
         public void ReactorIsGivenOnlyTheProjectArgument()
         {
             var app = Path.Combine(Root, "App");
-            CompileApp(Path.Combine(app, "bin", "Release", "App.exe"), "App", "1.0.0.0");
+            Directory.CreateDirectory(Path.Combine(app, "bin", "Release"));
+            File.WriteAllText(Path.Combine(app, "bin", "Release", "App.exe"), "app");
             Directory.CreateDirectory(Path.Combine(app, "Docs"));
             File.Copy(Path.Combine(Data, "App", "Docs", "混淆.nrproj"), Path.Combine(app, "Docs", "混淆.nrproj"));
 
