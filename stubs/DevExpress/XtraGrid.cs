@@ -214,6 +214,22 @@ namespace DevExpress.XtraGrid
             if (row >= 0 && row < Rows.Count && (CurrentCell == null || CurrentCell.RowIndex != row)) FocusRow(row);
         }
 
+        /// <summary>Keeps the focused row (or none) when the grid joins a form, where Windows Forms moves to the first cell.</summary>
+        protected override void OnBindingContextChanged(EventArgs e)
+        {
+            var focused = FocusedRow;
+            syncing = true;
+            try
+            {
+                base.OnBindingContextChanged(e);
+            }
+            finally
+            {
+                syncing = false;
+            }
+            if (FocusedRow != focused) FocusedRow = focused;
+        }
+
         protected override void OnCurrentCellChanged(EventArgs e)
         {
             base.OnCurrentCellChanged(e);
