@@ -29,6 +29,7 @@ namespace DevExpress.XtraTreeList
             Nodes = new TreeListNodes(base.Nodes);
             OptionsView = new TreeListOptionsView(this);
             HideSelection = false;
+            DrawMode = TreeViewDrawMode.OwnerDrawText;
             foreach (var state in new[] { ButtonState.Normal, ButtonState.Checked })
                 checkImages.Images.Add(DrawCheckBox(g => ControlPaint.DrawCheckBox(g, 1, 1, CheckBoxSize - 3, CheckBoxSize - 3, state | ButtonState.Flat)));
             checkImages.Images.Add(DrawCheckBox(g =>
@@ -36,6 +37,20 @@ namespace DevExpress.XtraTreeList
                 ControlPaint.DrawCheckBox(g, 1, 1, CheckBoxSize - 3, CheckBoxSize - 3, ButtonState.Flat);
                 g.FillRectangle(SystemBrushes.ControlText, 4, 4, CheckBoxSize - 8, CheckBoxSize - 8);
             }));
+        }
+
+        /// <summary>Draws a node's text unclipped (Mono measures CJK text narrower than it draws it).</summary>
+        protected override void OnDrawNode(DrawTreeNodeEventArgs e)
+        {
+            var font = e.Node.NodeFont ?? Font;
+            var width = Math.Max(e.Bounds.Width, TextRenderer.MeasureText(e.Node.Text, font).Width);
+            var bounds = new Rectangle(e.Bounds.X, e.Bounds.Y, width, e.Bounds.Height);
+            var selected = (e.State & TreeNodeStates.Selected) != 0;
+            var highlight = selected && Focused;
+            if (selected) e.Graphics.FillRectangle(highlight ? SystemBrushes.Highlight : SystemBrushes.Control, bounds);
+            TextRenderer.DrawText(e.Graphics, e.Node.Text, font, bounds, highlight ? SystemColors.HighlightText : ForeColor,
+                TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | TextFormatFlags.NoPrefix);
+            base.OnDrawNode(e);
         }
 
         private static Image DrawCheckBox(Action<Graphics> draw)
