@@ -179,14 +179,33 @@ namespace DevExpress.XtraEditors
         public bool UseOptimizedRendering { get; set; }
     }
 
+    /// <summary>Drop-down list that draws its items itself, one line each, high enough for CJK text.</summary>
     public class ComboBoxEdit : ComboBox
     {
         public ComboBoxEdit()
         {
             Properties = new RepositoryItemComboBox(this);
+            DrawMode = DrawMode.OwnerDrawFixed;
+            ItemHeight = TextRenderer.MeasureText("中", Font).Height + 2;
         }
 
         public RepositoryItemComboBox Properties { get; }
+
+        protected override void OnFontChanged(EventArgs e)
+        {
+            base.OnFontChanged(e);
+            ItemHeight = TextRenderer.MeasureText("中", Font).Height + 2;
+        }
+
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            e.DrawBackground();
+            if (e.Index >= 0)
+                TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), e.Font, e.Bounds, e.ForeColor,
+                    TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | TextFormatFlags.NoPrefix);
+            e.DrawFocusRectangle();
+            base.OnDrawItem(e);
+        }
     }
 
     public enum SplitFixedPanel { None, Panel1, Panel2 }
