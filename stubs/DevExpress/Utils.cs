@@ -28,7 +28,7 @@ namespace DevExpress.Utils
         public Color ForeColor
         {
             get { return foreColor; }
-            set { foreColor = value; Options.UseForeColor = !value.IsEmpty; OnChanged(); }
+            set { foreColor = value; OnChanged(); }
         }
 
         internal event EventHandler Changed;
@@ -52,10 +52,9 @@ namespace DevExpress.Utils
     public class AppearanceOptions
     {
         public bool UseFont { get; set; }
-        public bool UseForeColor { get; set; }
     }
 
-    public enum FormatType { None, Numeric, DateTime, Custom }
+    public enum FormatType { None, DateTime }
 
     /// <summary>Display format of a grid column: FormatString applied to formattable values.</summary>
     public class FormatInfo

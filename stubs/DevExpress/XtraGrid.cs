@@ -19,7 +19,7 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 namespace DevExpress.XtraGrid
 {
-    public enum ColumnSortMode { Default, Value, DisplayText, Custom }
+    public enum ColumnSortMode { Default, Custom }
 
     /// <summary>
     /// Grid bound to a list (a BindingSource, or an IListSource such as RealTimeSource). Rows follow
@@ -28,7 +28,7 @@ namespace DevExpress.XtraGrid
     public class GridControl : DataGridView, ISupportInitialize
     {
         /// <summary>Row handle that points at no row.</summary>
-        public const int InvalidRowHandle = int.MinValue;
+        internal const int InvalidRowHandle = int.MinValue;
 
         private object dataSource;
         private BaseView mainView;
@@ -110,7 +110,8 @@ namespace DevExpress.XtraGrid
             syncing = false;
             var view = View;
             if (view == null) return;
-            var visible = view.Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex < 0 ? int.MaxValue : c.VisibleIndex);
+            var visible = view.Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex < 0 ? int.MaxValue : c.VisibleIndex).ToList();
+            if (!visible.Contains(sortColumn)) sortColumn = null;
             foreach (var column in visible)
             {
                 var gridColumn = column.ColumnEdit is RepositoryItemProgressBar
@@ -126,6 +127,7 @@ namespace DevExpress.XtraGrid
                 if (column.OptionsColumn.FixedWidth) gridColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
                 gridColumn.Frozen = column.Fixed == FixedStyle.Left;
                 Columns.Add(gridColumn);
+                if (column == sortColumn) gridColumn.HeaderCell.SortGlyphDirection = SortGlyph;
             }
             Reload();
         }
@@ -285,15 +287,14 @@ namespace DevExpress.XtraGrid
             sortOrder = column == sortColumn && sortOrder == ColumnSortOrder.Ascending ? ColumnSortOrder.Descending : ColumnSortOrder.Ascending;
             sortColumn = column;
             foreach (DataGridViewColumn gridColumn in Columns)
-            {
-                gridColumn.HeaderCell.SortGlyphDirection = gridColumn.Index != e.ColumnIndex ? SortOrder.None
-                    : sortOrder == ColumnSortOrder.Ascending ? SortOrder.Ascending : SortOrder.Descending;
-            }
+                gridColumn.HeaderCell.SortGlyphDirection = gridColumn.Index == e.ColumnIndex ? SortGlyph : SortOrder.None;
             var focused = CurrentCell == null ? -1 : ListIndex(CurrentCell.RowIndex);
             Reload();
             if (focused >= 0) FocusRow(Array.IndexOf(order, focused));
             else FocusedRow = InvalidRowHandle;
         }
+
+        private SortOrder SortGlyph => sortOrder == ColumnSortOrder.Descending ? SortOrder.Descending : SortOrder.Ascending;
 
         /// <summary>Row order for the sort column; a Custom column asks the view's CustomColumnSort.</summary>
         private int[] SortedOrder(int count)
@@ -306,9 +307,8 @@ namespace DevExpress.XtraGrid
             {
                 int result;
                 var args = column.SortMode == ColumnSortMode.Custom && view != null
-                    ? view.RaiseCustomColumnSort(column, values[a], values[b], a, b, sortOrder) : null;
+                    ? view.RaiseCustomColumnSort(column, values[a], values[b], sortOrder) : null;
                 if (args != null && args.Handled) result = args.Result;
-                else if (column.SortMode == ColumnSortMode.DisplayText) result = string.Compare(DisplayText(column, values[a], a), DisplayText(column, values[b], b), StringComparison.CurrentCulture);
                 else result = CompareValues(values[a], values[b]);
                 if (sortOrder == ColumnSortOrder.Descending) result = -result;
                 return result != 0 ? result : a.CompareTo(b);
@@ -327,18 +327,18 @@ namespace DevExpress.XtraGrid
         }
 
         /// <summary>Text of a cell: the column's format, the progress bar's text, then CustomColumnDisplayText.</summary>
-        private string DisplayText(GridColumn column, object value, int listIndex)
+        private string DisplayText(GridColumn column, object value)
         {
             var text = column.ColumnEdit is RepositoryItemProgressBar progressBar
                 ? progressBar.GetDisplayText(value) : column.DisplayFormat.Format(value);
-            return View == null ? text : View.RaiseCustomColumnDisplayText(column, value, text, listIndex);
+            return View == null ? text : View.RaiseCustomColumnDisplayText(column, value, text);
         }
 
         protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e)
         {
             base.OnCellFormatting(e);
             if (e.RowIndex < 0 || e.ColumnIndex < 0 || e.RowIndex >= Rows.Count) return;
-            e.Value = DisplayText((GridColumn)Columns[e.ColumnIndex].Tag, e.Value, ListIndex(e.RowIndex));
+            e.Value = DisplayText((GridColumn)Columns[e.ColumnIndex].Tag, e.Value);
             e.FormattingApplied = true;
         }
 
@@ -357,7 +357,7 @@ namespace DevExpress.XtraGrid
             var text = new StringBuilder();
             text.AppendLine(string.Join("\t", columns.Select(c => c.HeaderText)));
             foreach (var row in rows)
-                text.AppendLine(string.Join("\t", columns.Select(c => DisplayText((GridColumn)c.Tag, Rows[row].Cells[c.Index].Value, ListIndex(row)))));
+                text.AppendLine(string.Join("\t", columns.Select(c => DisplayText((GridColumn)c.Tag, Rows[row].Cells[c.Index].Value))));
             Clipboard.SetText(text.ToString());
         }
 
@@ -370,10 +370,7 @@ namespace DevExpress.XtraGrid
             {
                 base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState, value, formattedValue, errorText, cellStyle,
                     advancedBorderStyle, paintParts & ~DataGridViewPaintParts.ContentForeground);
-                double percent;
-                try { percent = value == null || value is DBNull ? 0 : Convert.ToDouble(value); }
-                catch (Exception) { percent = 0; }
-                percent = Math.Max(0, Math.Min(100, percent));
+                var percent = value == null || value is DBNull ? 0 : Math.Max(0, Math.Min(100, Convert.ToDouble(value)));
                 var bar = Rectangle.Inflate(cellBounds, -3, -3);
                 bar.Height -= 1;
                 graphics.FillRectangle(Brushes.WhiteSmoke, bar);
@@ -533,8 +530,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public GridColumn Column { get; internal set; }
         public object Value1 { get; internal set; }
         public object Value2 { get; internal set; }
-        public int ListSourceRowIndex1 { get; internal set; }
-        public int ListSourceRowIndex2 { get; internal set; }
         public ColumnSortOrder SortOrder { get; internal set; }
         public int Result { get; set; }
         public bool Handled { get; set; }
@@ -546,7 +541,6 @@ namespace DevExpress.XtraGrid.Views.Base
     {
         public GridColumn Column { get; internal set; }
         public object Value { get; internal set; }
-        public int ListSourceRowIndex { get; internal set; }
         public string DisplayText { get; set; }
     }
 }
@@ -591,20 +585,17 @@ namespace DevExpress.XtraGrid.Views.Grid
             GridControl?.RebuildColumns();
         }
 
-        internal CustomColumnSortEventArgs RaiseCustomColumnSort(GridColumn column, object value1, object value2, int row1, int row2, ColumnSortOrder sortOrder)
+        internal CustomColumnSortEventArgs RaiseCustomColumnSort(GridColumn column, object value1, object value2, ColumnSortOrder sortOrder)
         {
-            var args = new CustomColumnSortEventArgs
-            {
-                Column = column, Value1 = value1, Value2 = value2, ListSourceRowIndex1 = row1, ListSourceRowIndex2 = row2, SortOrder = sortOrder
-            };
+            var args = new CustomColumnSortEventArgs { Column = column, Value1 = value1, Value2 = value2, SortOrder = sortOrder };
             CustomColumnSort?.Invoke(this, args);
             return args;
         }
 
-        internal string RaiseCustomColumnDisplayText(GridColumn column, object value, string text, int listIndex)
+        internal string RaiseCustomColumnDisplayText(GridColumn column, object value, string text)
         {
             if (CustomColumnDisplayText == null) return text;
-            var args = new CustomColumnDisplayTextEventArgs { Column = column, Value = value, DisplayText = text, ListSourceRowIndex = listIndex };
+            var args = new CustomColumnDisplayTextEventArgs { Column = column, Value = value, DisplayText = text };
             CustomColumnDisplayText(this, args);
             return args.DisplayText;
         }

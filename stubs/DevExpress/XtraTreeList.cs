@@ -87,11 +87,6 @@ namespace DevExpress.XtraTreeList
 
         internal void UpdateCheckBoxes()
         {
-            StateImageList_Apply();
-        }
-
-        private void StateImageList_Apply()
-        {
             base.StateImageList = OptionsView.ShowCheckBoxes ? checkImages : null;
         }
 
@@ -172,11 +167,11 @@ namespace DevExpress.XtraTreeList
         protected override void OnAfterSelect(TreeViewEventArgs e)
         {
             base.OnAfterSelect(e);
-            FocusedNodeChanged?.Invoke(this, new FocusedNodeChangedEventArgs(null, e.Node as TreeListNode));
+            FocusedNodeChanged?.Invoke(this, new FocusedNodeChangedEventArgs(e.Node as TreeListNode));
         }
 
         void ISupportInitialize.BeginInit() { }
-        void ISupportInitialize.EndInit() { StateImageList_Apply(); }
+        void ISupportInitialize.EndInit() { }
     }
 
     public class TreeListOptionsBehavior
@@ -231,13 +226,10 @@ namespace DevExpress.XtraTreeList
 
     public class FocusedNodeChangedEventArgs : NodeEventArgs
     {
-        public FocusedNodeChangedEventArgs(TreeListNode oldNode, TreeListNode node)
+        public FocusedNodeChangedEventArgs(TreeListNode node)
             : base(node)
         {
-            OldNode = oldNode;
         }
-
-        public TreeListNode OldNode { get; }
     }
 }
 
@@ -273,7 +265,7 @@ namespace DevExpress.XtraTreeList.Nodes
             base.ImageIndex = base.SelectedImageIndex = int.MaxValue;
         }
 
-        public int Id { get; }
+        internal int Id { get; }
 
         internal TreeNodeCollection BaseNodes => base.Nodes;
 
@@ -324,10 +316,6 @@ namespace DevExpress.XtraTreeList.Nodes
         {
             this.nodes = nodes;
         }
-
-        public int Count => nodes.Count;
-
-        public TreeListNode this[int index] => (TreeListNode)nodes[index];
 
         public void Clear()
         {

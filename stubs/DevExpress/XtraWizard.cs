@@ -84,19 +84,9 @@ namespace DevExpress.XtraWizard
 
         public string HelpText { get; set; }
 
-        public BaseWizardPage SelectedPage
-        {
-            get { return selectedPage; }
-            set { ShowPage(value); }
-        }
-
         public event WizardCommandButtonClickEventHandler NextClick;
 
-        public event WizardCommandButtonClickEventHandler PrevClick;
-
         public event CancelEventHandler FinishClick;
-
-        public event CancelEventHandler CancelClick;
 
         public event CustomizeCommandButtonsEventHandler CustomizeCommandButtons;
 
@@ -144,7 +134,7 @@ namespace DevExpress.XtraWizard
             btnPrevious.Visible = true;
             btnPrevious.Enabled = selectedPage.AllowBack && Array.IndexOf(pages, selectedPage) > 0;
             btnNext.Text = IsLastPage ? finishText : nextText;
-            CustomizeCommandButtons?.Invoke(this, new CustomizeCommandButtonsEventArgs(selectedPage, btnPrevious, btnNext, btnCancel));
+            CustomizeCommandButtons?.Invoke(this, new CustomizeCommandButtonsEventArgs(selectedPage, btnPrevious));
             LayoutButtons();
         }
 
@@ -176,8 +166,8 @@ namespace DevExpress.XtraWizard
         private void MovePage(Direction direction)
         {
             var args = new WizardCommandButtonClickEventArgs(selectedPage);
-            (direction == Direction.Forward ? NextClick : PrevClick)?.Invoke(this, args);
-            if (args.Handled || !Validate(direction)) return;
+            if (direction == Direction.Forward) NextClick?.Invoke(this, args);
+            if (!Validate(direction)) return;
             var pages = WalkedPages;
             var index = Array.IndexOf(pages, selectedPage) + (direction == Direction.Forward ? 1 : -1);
             if (index >= 0 && index < pages.Length) ShowPage(pages[index]);
@@ -196,12 +186,6 @@ namespace DevExpress.XtraWizard
 
         private void CloseForm(DialogResult result)
         {
-            if (result == DialogResult.Cancel)
-            {
-                var args = new CancelEventArgs();
-                CancelClick?.Invoke(this, args);
-                if (args.Cancel) return;
-            }
             var form = FindForm();
             if (form == null) return;
             form.DialogResult = result;
@@ -320,24 +304,19 @@ namespace DevExpress.XtraWizard
         }
 
         public BaseWizardPage Page { get; }
-        public bool Handled { get; set; }
     }
 
     public delegate void CustomizeCommandButtonsEventHandler(object sender, CustomizeCommandButtonsEventArgs e);
 
     public class CustomizeCommandButtonsEventArgs : EventArgs
     {
-        public CustomizeCommandButtonsEventArgs(BaseWizardPage page, BaseButton prevButton, BaseButton nextButton, BaseButton cancelButton)
+        public CustomizeCommandButtonsEventArgs(BaseWizardPage page, BaseButton prevButton)
         {
             Page = page;
             PrevButton = prevButton;
-            NextButton = nextButton;
-            CancelButton = cancelButton;
         }
 
         public BaseWizardPage Page { get; }
         public BaseButton PrevButton { get; }
-        public BaseButton NextButton { get; }
-        public BaseButton CancelButton { get; }
     }
 }
