@@ -29,6 +29,7 @@ namespace DevExpress.XtraTreeList
             Nodes = new TreeListNodes(base.Nodes);
             OptionsView = new TreeListOptionsView(this);
             HideSelection = false;
+            DrawMode = TreeViewDrawMode.OwnerDrawText;
             foreach (var state in new[] { ButtonState.Normal, ButtonState.Checked })
                 checkImages.Images.Add(DrawCheckBox(g => ControlPaint.DrawCheckBox(g, 1, 1, CheckBoxSize - 3, CheckBoxSize - 3, state | ButtonState.Flat)));
             checkImages.Images.Add(DrawCheckBox(g =>
@@ -36,6 +37,20 @@ namespace DevExpress.XtraTreeList
                 ControlPaint.DrawCheckBox(g, 1, 1, CheckBoxSize - 3, CheckBoxSize - 3, ButtonState.Flat);
                 g.FillRectangle(SystemBrushes.ControlText, 4, 4, CheckBoxSize - 8, CheckBoxSize - 8);
             }));
+        }
+
+        /// <summary>Draws a node's text unclipped (Mono measures CJK text narrower than it draws it).</summary>
+        protected override void OnDrawNode(DrawTreeNodeEventArgs e)
+        {
+            var font = e.Node.NodeFont ?? Font;
+            var width = Math.Max(e.Bounds.Width, TextRenderer.MeasureText(e.Node.Text, font).Width);
+            var bounds = new Rectangle(e.Bounds.X, e.Bounds.Y, width, e.Bounds.Height);
+            var selected = (e.State & TreeNodeStates.Selected) != 0;
+            var highlight = selected && Focused;
+            if (selected) e.Graphics.FillRectangle(highlight ? SystemBrushes.Highlight : SystemBrushes.Control, bounds);
+            TextRenderer.DrawText(e.Graphics, e.Node.Text, font, bounds, highlight ? SystemColors.HighlightText : ForeColor,
+                TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | TextFormatFlags.NoPrefix);
+            base.OnDrawNode(e);
         }
 
         private static Image DrawCheckBox(Action<Graphics> draw)
@@ -71,11 +86,6 @@ namespace DevExpress.XtraTreeList
         public event FocusedNodeChangedEventHandler FocusedNodeChanged;
 
         internal void UpdateCheckBoxes()
-        {
-            StateImageList_Apply();
-        }
-
-        private void StateImageList_Apply()
         {
             base.StateImageList = OptionsView.ShowCheckBoxes ? checkImages : null;
         }
@@ -157,11 +167,11 @@ namespace DevExpress.XtraTreeList
         protected override void OnAfterSelect(TreeViewEventArgs e)
         {
             base.OnAfterSelect(e);
-            FocusedNodeChanged?.Invoke(this, new FocusedNodeChangedEventArgs(null, e.Node as TreeListNode));
+            FocusedNodeChanged?.Invoke(this, new FocusedNodeChangedEventArgs(e.Node as TreeListNode));
         }
 
         void ISupportInitialize.BeginInit() { }
-        void ISupportInitialize.EndInit() { StateImageList_Apply(); }
+        void ISupportInitialize.EndInit() { }
     }
 
     public class TreeListOptionsBehavior
@@ -216,13 +226,10 @@ namespace DevExpress.XtraTreeList
 
     public class FocusedNodeChangedEventArgs : NodeEventArgs
     {
-        public FocusedNodeChangedEventArgs(TreeListNode oldNode, TreeListNode node)
+        public FocusedNodeChangedEventArgs(TreeListNode node)
             : base(node)
         {
-            OldNode = oldNode;
         }
-
-        public TreeListNode OldNode { get; }
     }
 }
 
@@ -258,7 +265,7 @@ namespace DevExpress.XtraTreeList.Nodes
             base.ImageIndex = base.SelectedImageIndex = int.MaxValue;
         }
 
-        public int Id { get; }
+        internal int Id { get; }
 
         internal TreeNodeCollection BaseNodes => base.Nodes;
 
@@ -309,10 +316,6 @@ namespace DevExpress.XtraTreeList.Nodes
         {
             this.nodes = nodes;
         }
-
-        public int Count => nodes.Count;
-
-        public TreeListNode this[int index] => (TreeListNode)nodes[index];
 
         public void Clear()
         {
