@@ -6,7 +6,6 @@ using DevExpress.Skins;
 
 using X.CommLib.Ctrl.Forms;
 using X.CommLib.Logs;
-using X.CommLib.Reporting;
 
 using RankTracker.Ui.Datas;
 using RankTracker.Ui.Main;

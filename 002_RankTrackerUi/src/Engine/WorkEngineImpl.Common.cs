@@ -7,7 +7,7 @@ using AutoMapper;
 
 namespace RankTracker.Ui.Engine
 {
-	public  class  WorkEngineImpl<TSearcher, TConfig, TConfigControl> : ConfigEngineImpl<TConfig, TConfigControl>
+	public  partial class  WorkEngineImpl<TSearcher, TConfig, TConfigControl> : ConfigEngineImpl<TConfig, TConfigControl>
 		 where TSearcher : IRankSearcher
 		 where TConfig : IConfig
 		 where TConfigControl : IConfigControl
@@ -44,8 +44,8 @@ namespace RankTracker.Ui.Engine
 
 		protected virtual RankData[] UpdateRankData(IEnumerable<RankInfo> rankinfoList, TConfig config)
 		{
-			Mapper.CreateMap<RankInfo, RankData>();
-			var rankDatas = Mapper.Map<IEnumerable<RankInfo>, RankData[]>(rankinfoList);
+			var mapper = new MapperConfiguration(cfg => cfg.CreateMap<RankInfo, RankData>()).CreateMapper();
+			var rankDatas = mapper.Map<IEnumerable<RankInfo>, RankData[]>(rankinfoList);
 			Array.ForEach(rankDatas, data =>
 				{
 					data.EngineId = EngineId;

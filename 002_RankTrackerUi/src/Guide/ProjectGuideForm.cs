@@ -217,7 +217,7 @@ namespace RankTracker.Ui.Guide
 
         private void KeysoftLabelControlClick(object sender, EventArgs e)
         {
-            this.OpenUrl("http://www.keyword-tool.example/software/");
+            Utilities.OpenUrl(this, "http://www.keyword-tool.example/software/", "关键词软件");
         }
         
         private void KeywordWizardPagePageValidating(object sender, WizardPageValidatingEventArgs e)
@@ -243,7 +243,7 @@ namespace RankTracker.Ui.Guide
             try
             {
                 //窗口标题
-                this.UpdateFormTitle();
+                Utilities.UpdateFormTitle(this);
 
                 //设置关键词拖放文件的时候进行导入
                 this.keywordListMemoEdit.EnableDragFile(this.ImportKeywordListFile);

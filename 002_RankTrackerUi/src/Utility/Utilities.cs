@@ -4,9 +4,7 @@ using DevExpress.Skins;
 using DevExpress.XtraGrid;
 using System.Drawing;
 
-using RankTracker.Core.URls;
 using X.CommLib.Miscellaneous;
-using X.CommLib.Reporting;
 
 using X.CommLib.SoldaLia;
 using System.Collections.Generic;

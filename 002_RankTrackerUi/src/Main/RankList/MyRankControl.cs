@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using DevExpress.XtraGrid;
-using RankTracker.Core.Data;
 using RankTracker.Core.Engine;
 using RankTracker.Ui.Datas;
 using RankTracker.Ui.Engine;
 using X.CommLib.Ctrl.Forms;
 using X.CommLib.Office;
-using X.CommLib.DataSetExt;
 
 namespace RankTracker.Ui.Main.RankList
 {

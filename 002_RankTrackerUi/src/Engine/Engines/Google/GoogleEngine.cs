@@ -1,7 +1,6 @@
 using System;
 using DevExpress.XtraEditors.Controls;
 using X.CommLib.Office;
-using X.CommLib.Ctrl.DevExt;
 using RankTracker.Core.Searcher.Google;
 using RankTracker.Core.Engine;
 namespace RankTracker.Ui.Engine.Engines.Google
