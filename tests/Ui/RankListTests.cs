@@ -1,0 +1,83 @@
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using RankTracker.Core.Engine;
+using RankTracker.Ui;
+using RankTracker.Ui.Engine.Engines;
+using RankTracker.Ui.Main.RankList;
+using RankTracker.Ui.RankDataSetTableAdapters;
+using Xunit;
+
+namespace Tests.Ui
+{
+    public class RankListTests
+    {
+        static void AddSampleRanks(UiTestStores s)
+        {
+            s.Ranks.AddRankInfos(new[]
+            {
+                UiTestStores.Rank("e1", "k1", 1, "other.example"),
+                UiTestStores.Rank("e1", "k1", 3, "bbs.target.example"),
+                UiTestStores.Rank("e1", "k1", 7, "target.example"),
+                UiTestStores.Rank("e1", "k1", 9, "target.example"),
+                UiTestStores.Rank("e1", "k2", 1, "other.example"),
+                UiTestStores.Rank("e1", "k2", 2, "notarget.example"),
+            });
+        }
+
+        static IEngine[] Engines()
+        {
+            return new IEngine[] { new DemoEngine { EngineId = "e1", EngineName = "引擎1" }, new DemoEngine { EngineId = "e2", EngineName = "引擎2" } };
+        }
+
+        static string RankOf(RankDataSet.rankHistoryDataTable table, string engineId, string keyword)
+        {
+            return table.Single(row => row.engineId == engineId && row.keyword == keyword).rankInfo;
+        }
+
+        [Theory]
+        [InlineData(true, "3")]
+        [InlineData(false, "7")]
+        public void BestRankPerKeywordAndEngineElseMissingRank(bool hasSub, string k1Rank)
+        {
+            using (var s = new UiTestStores())
+            {
+                AddSampleRanks(s);
+                var table = new RankDataSet().rankHistory;
+
+                DataTableHelper.FillTopRankTabler(table, new rankHistoryTableAdapter(), s.Ranks, "target.example", hasSub, Engines(), new[] { "k1", "k2" });
+
+                Assert.Equal(4, table.Count);
+                Assert.Equal(k1Rank, RankOf(table, "e1", "k1"));
+                Assert.Equal("2位内无排名", RankOf(table, "e1", "k2"));
+                Assert.Equal("无结果", RankOf(table, "e2", "k1"));
+                Assert.Equal("引擎2", table.First(row => row.engineId == "e2").engineName);
+            }
+        }
+
+        [Fact]
+        public void RankListShowsOneRowPerKeywordWithEachEnginesRank()
+        {
+            using (var s = new UiTestStores())
+            {
+                AddSampleRanks(s);
+                var engines = RankTracker.Ui.Engine.EngineFactory.LoadEngines(s.Config);
+                s.Ranks.AddRankInfos(new[] { UiTestStores.Rank(engines[1].EngineId, "k2", 4, "www.target.example") });
+                s.Config.Domain = "target.example";
+                s.Config.IncludeSubDomain = true;
+                s.Config.WorkEngines = new[] { engines[0].EngineId, engines[1].EngineId };
+                s.Config.AddKeywords(new[] { "k2", "k1" });
+                var control = new MyRankControl { RankStore = s.Ranks, ConfigSotre = s.Config };
+
+                typeof(MyRankControl).GetMethod("InitCore", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, null);
+
+                var dataSet = (RankDataSet)typeof(MyRankControl).GetField("rankDataSet", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(control);
+                var rows = dataSet.SummaryRank.Rows.Cast<DataRow>().ToArray();
+                Assert.Equal(new[] { "k2", "k1" }, rows.Select(r => r["KeyWord"]));
+                Assert.Equal(engines[1].EngineName, dataSet.SummaryRank.Columns["engine1Rank"].Caption);
+                Assert.Equal(new object[] { "无结果", "4" }, new[] { rows[0]["engine0Rank"], rows[0]["engine1Rank"] });
+                Assert.Equal("www.target.example", rows[0]["domins"]);
+            }
+        }
+    }
+}
