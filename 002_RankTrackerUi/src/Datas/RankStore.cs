@@ -90,7 +90,10 @@ namespace RankTracker.Ui.Datas
             // one connection and one transaction.
             Func<SQLiteConnection, SQLiteTransaction, int> func = (connection, transaction) =>
                 {
-                    var result = AddRankInfos(rankInfos, tableName, connection, transaction);
+                    // The SQLite provider binds parameter names case-sensitively, so the rows go in
+                    // under the names the SQL uses.
+                    var rows = rankInfos.Select(r => new { engineId = r.EngineId, engineName = r.EngineName, keyword = r.Keyword, rank = r.Rank, host = r.Host, url = r.Url, title = r.Title, date = r.Date }).ToArray();
+                    var result = AddRankInfos(rows, tableName, connection, transaction);
 
                     return result;
                 };
