@@ -110,7 +110,7 @@ namespace RankTracker.Ui.Main
             var urls = GetCurrentUrls(bindingSource, urlColumn);
             if (!urls.Any()) return;
 
-            Array.ForEach(urls, url => { Utilities.OpenUrl(owner, url, url); });
+            Array.ForEach(urls, url => { Utilities.OpenUrl(owner, url, "链接"); });
         }
 
         private static string[] GetCurrentUrls(BindingSource bindingSource, [NotNull] string urlColumn = "url")
