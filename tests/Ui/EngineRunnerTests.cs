@@ -2,7 +2,11 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Web;
+using RankTracker.Core.Engine;
 using RankTracker.Core.Searcher.SoGou;
+using RankTracker.Ui;
+using RankTracker.Ui.Main.RankList;
+using RankTracker.Ui.RankDataSetTableAdapters;
 using RankTracker.Ui.Engine;
 using RankTracker.Ui.Engine.Working;
 using Xunit;
@@ -10,8 +14,8 @@ using Xunit;
 namespace Tests.Ui
 {
     /// <summary>
-    /// A Sogou searcher whose pages are built here instead of fetched: ten hits a page, the target
-    /// domain at rank 3 of page 2 behind a jump link, and a next link up to page 3.
+    /// A Sogou searcher whose pages are built here instead of fetched: ten hits a page, a jump link
+    /// first, the target domain at rank 3 of page 2, and a next link up to page 3.
     /// </summary>
     public class LocalPageSearcher : SoGouRankSearcher
     {
@@ -21,7 +25,7 @@ namespace Tests.Ui
             var html = new StringBuilder("<html><body><div class='results'>");
             for (int i = 1; i <= 10; i++)
             {
-                var url = page == 2 && i == 3 ? "http://jump.example/link?u=" + HttpUtility.UrlEncode("http://www.target.example/a") : $"http://site{page}-{i}.example/";
+                var url = page == 2 && i == 3 ? "http://www.target.example/a" : page == 1 && i == 1 ? "http://jump.example/link?u=" + HttpUtility.UrlEncode("http://decoded.example/") : $"http://site{page}-{i}.example/";
                 html.Append($"<div><h3><a href='{HttpUtility.HtmlAttributeEncode(url)}'>title {page}-{i}</a></h3></div>");
             }
             html.Append("</div>");
@@ -50,6 +54,13 @@ namespace Tests.Ui
 
     public class EngineRunnerTests
     {
+        static RankDataSet.rankHistoryRow BestRank(UiTestStores s, LocalPageEngine engine, string domain)
+        {
+            var table = new RankDataSet().rankHistory;
+            DataTableHelper.FillTopRankTabler(table, new rankHistoryTableAdapter(), s.Ranks, domain, false, new IEngine[] { engine }, new[] { "k1" });
+            return table.Single(row => row.keyword == "k1");
+        }
+
         [Fact]
         public void RunSearchesEachKeywordUpToThePageLimitAndStoresRanks()
         {
@@ -67,11 +78,8 @@ namespace Tests.Ui
                 {
                     Assert.Equal(20, s.Ranks.GetRankCount(engine.EngineId, "k2", conn, null));
                 }
-                var table = new RankTracker.Ui.RankDataSet().rankHistory;
-                RankTracker.Ui.Main.RankList.DataTableHelper.FillTopRankTabler(table, new RankTracker.Ui.RankDataSetTableAdapters.rankHistoryTableAdapter(),
-                    s.Ranks, "www.target.example", false, new RankTracker.Core.Engine.IEngine[] { engine }, new[] { "k1" });
-                Assert.Equal("13", table.Single().rankInfo);
-                Assert.Equal("http://www.target.example/a", table.Single().url);
+                Assert.Equal("13", BestRank(s, engine, "www.target.example").rankInfo);
+                Assert.Equal("http://decoded.example/", BestRank(s, engine, "jump.example").url);
             }
         }
 
