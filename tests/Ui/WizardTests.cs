@@ -1,0 +1,71 @@
+using System;
+using System.ComponentModel;
+using System.Reflection;
+using DevExpress.XtraEditors;
+using DevExpress.XtraWizard;
+using RankTracker.Ui.Engine;
+using RankTracker.Ui.Guide;
+using Xunit;
+
+namespace Tests.Ui
+{
+    public class WizardTests
+    {
+        const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
+        static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, Private).GetValue(owner);
+        }
+
+        static void Call(object owner, string name, object e)
+        {
+            owner.GetType().GetMethod(name, Private).Invoke(owner, new[] { owner, e });
+        }
+
+        static WizardPageValidatingEventArgs Validate(ProjectGuideForm form, string page)
+        {
+            var e = new WizardPageValidatingEventArgs(Direction.Forward);
+            Call(form, page, e);
+            return e;
+        }
+
+        [Fact]
+        public void FinishSavesHostOfTypedUrlKeywordsAndCheckedEngines()
+        {
+            using (var s = new UiTestStores())
+            using (var form = new ProjectGuideForm { ConfigStore = s.Config })
+            {
+                form.Show();
+                Field<TextEdit>(form, "domainTextEdit").Text = "http://www.target.example/news/1.html";
+                Field<MemoEdit>(form, "keywordListMemoEdit").Lines = new[] { "排名", " ", "seo " };
+                var engines = Field<EngineListControl>(form, "engineListControl");
+                Call(engines, "SelectAllSimpleButtonClick", EventArgs.Empty);
+
+                Assert.True(Validate(form, "DomainWizardPagePageValidating").Valid);
+                Call(form, "WizardControlFinishClick", new CancelEventArgs());
+
+                Assert.Equal("www.target.example", s.Config.Domain);
+                Assert.Equal(new[] { "排名", "seo" }, s.Config.GetKeywrods());
+                Assert.Equal(EngineFactory.LoadEngines(s.Config).Length, s.Config.WorkEngines.Length);
+            }
+        }
+
+        [Fact]
+        public void PagesRefuseEmptyDomainKeywordsAndEngines()
+        {
+            using (var s = new UiTestStores())
+            using (var form = new ProjectGuideForm { ConfigStore = s.Config })
+            {
+                form.Show();
+                Field<MemoEdit>(form, "keywordListMemoEdit").Lines = new[] { "  ", "" };
+
+                Assert.Equal("请设置有效的域名", Validate(form, "DomainWizardPagePageValidating").ErrorText);
+                Assert.Equal("请设置有效的搜索关键词", Validate(form, "KeywordWizardPagePageValidating").ErrorText);
+                var engine = Validate(form, "EngineWizardPagePageValidating");
+                Assert.False(engine.Valid);
+                Assert.Equal("请选择搜索引擎", engine.ErrorText);
+            }
+        }
+    }
+}
