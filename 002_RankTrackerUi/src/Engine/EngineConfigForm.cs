@@ -98,7 +98,7 @@ namespace RankTracker.Ui.Engine
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "EngineConfigForm";
-            this.StartPosition = FormStartPosition.CenterParent;
+            this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "引擎设置";
             this.ResumeLayout(false);
         }
