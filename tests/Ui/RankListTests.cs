@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
@@ -53,6 +55,26 @@ namespace Tests.Ui
                 Assert.Equal("无结果", RankOf(table, "e2", "k1"));
                 Assert.Equal("引擎2", table.First(row => row.engineId == "e2").engineName);
             }
+        }
+
+        [Fact]
+        public void EngineColumnsSortRanksAsNumbersBeforeTexts()
+        {
+            var control = new MyRankControl();
+            var handler = typeof(MyRankControl).GetMethod("MainGridViewCustomColumnSort", BindingFlags.Instance | BindingFlags.NonPublic);
+            Comparison<string> compare = (a, b) =>
+            {
+                var e = new DevExpress.XtraGrid.Views.Base.CustomColumnSortEventArgs();
+                foreach (var p in new[] { Tuple.Create("Value1", (object)a), Tuple.Create("Value2", (object)b), Tuple.Create("SortOrder", (object)DevExpress.Data.ColumnSortOrder.Ascending) })
+                    e.GetType().GetProperty(p.Item1).SetValue(e, p.Item2);
+                handler.Invoke(control, new object[] { control, e });
+                return e.Result;
+            };
+            var values = new List<string> { "未找到", "10", "无结果", "9", "2位内无排名" };
+
+            values.Sort(compare);
+
+            Assert.Equal(new[] { "9", "10", "2位内无排名", "无结果", "未找到" }, values);
         }
 
         [Fact]

@@ -3,7 +3,9 @@ using System.ComponentModel;
 using System.Reflection;
 using DevExpress.XtraEditors;
 using DevExpress.XtraWizard;
+using System.Linq;
 using RankTracker.Ui.Engine;
+using RankTracker.Ui.Engine.Engines.BaiDu;
 using RankTracker.Ui.Guide;
 using Xunit;
 
@@ -13,9 +15,9 @@ namespace Tests.Ui
     {
         const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
 
-        static T Field<T>(object owner, string name)
+        static T Field<T>(object owner, string name, Type declaringType = null)
         {
-            return (T)owner.GetType().GetField(name, Private).GetValue(owner);
+            return (T)(declaringType ?? owner.GetType()).GetField(name, Private).GetValue(owner);
         }
 
         static void Call(object owner, string name, object e)
@@ -48,6 +50,28 @@ namespace Tests.Ui
                 Assert.Equal("www.target.example", s.Config.Domain);
                 Assert.Equal(new[] { "排名", "seo" }, s.Config.GetKeywrods());
                 Assert.Equal(EngineFactory.LoadEngines(s.Config).Length, s.Config.WorkEngines.Length);
+            }
+        }
+
+        [Fact]
+        public void ConfigDialogShowsTheEnginesSettingsAndWritesThemBack()
+        {
+            var engine = new BaiDuEngine();
+            engine.SetConfig("");
+            using (var form = new EngineConfigForm())
+            {
+                form.Setup(engine);
+                var control = Field<System.Windows.Forms.Panel>(form, "configPanel").Controls.OfType<BaiDuControl>().Single();
+                Assert.True(Field<CheckEdit>(control, "decodeJumpUrlCheckEdit").Checked);
+                Field<CheckEdit>(control, "Pre50PageCheckEdit").Checked = true;
+                Field<System.Windows.Forms.NumericUpDown>(control, "maxPageNumericUpDown", typeof(EngineControl)).Value = 3;
+
+                Call(form, "OkSimpleButtonClick", EventArgs.Empty);
+
+                var config = (BaiDuConfig)engine.Config;
+                Assert.True(config.Pre50Page);
+                Assert.Equal(3, config.MaxPage);
+                Assert.Equal(System.Windows.Forms.DialogResult.OK, form.DialogResult);
             }
         }
 
