@@ -54,6 +54,26 @@ namespace Tests.Ui
         }
 
         [Fact]
+        public void FilesDroppedOnTheKeywordListAreImported()
+        {
+            using (var s = new UiTestStores())
+            using (var form = new ProjectGuideForm { ConfigStore = s.Config })
+            {
+                form.Show();
+                var file = System.IO.Path.Combine(s.Dir, "keywords.txt");
+                System.IO.File.WriteAllText(file, "玩具\r\n积木\r\n");
+                var memo = Field<MemoEdit>(form, "keywordListMemoEdit");
+                memo.Lines = new[] { "玩具" };
+                var data = new System.Windows.Forms.DataObject(System.Windows.Forms.DataFormats.FileDrop, new[] { file });
+                var e = new System.Windows.Forms.DragEventArgs(data, 0, 0, 0, System.Windows.Forms.DragDropEffects.Copy, System.Windows.Forms.DragDropEffects.Copy);
+
+                typeof(System.Windows.Forms.Control).GetMethod("OnDragDrop", Private).Invoke(memo, new object[] { e });
+
+                Assert.Equal(new[] { "玩具", "积木" }, memo.Lines.Where(line => line.Length > 0).OrderBy(line => line));
+            }
+        }
+
+        [Fact]
         public void ConfigDialogShowsTheEnginesSettingsAndWritesThemBack()
         {
             var engine = new BaiDuEngine();
