@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using X.CommLib.Ctrl.Forms;
 using X.CommLib.Logs;
-using X.CommLib.Reporting;
 
 using RankTracker.Ui.Datas;
 using RankTracker.Ui.Main;

@@ -2,9 +2,7 @@ using System.Windows.Forms;
 using DevExpress.XtraGrid;
 using System.Drawing;
 
-using RankTracker.Core.URls;
 using X.CommLib.Miscellaneous;
-using X.CommLib.Reporting;
 
 using X.CommLib.SoldaLia;
 using System.Collections.Generic;
