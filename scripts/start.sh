@@ -18,8 +18,10 @@ bin=002_RankTrackerUi/bin/Debug/net48
 [ -f "$bin/RankTracker.exe" ] || dotnet build RankTracker.slnx -nologo -v q -clp:ErrorsOnly || exit 1
 
 # --- the search engines' stand-in: a local certificate authority for https, then the proxy ---
-state="${XDG_DATA_HOME:-$HOME/.local/share}/SearchEnginesStandIn"
+# One stand-in serves the machine on its port, so its authority is kept per port, not per HOME;
+# each HOME that runs the program registers it for Mono.
 port="${SEARCH_ENGINES_PORT:-3128}"
+state="/tmp/search-engines-stand-in-$port"
 mkdir -p "$state"
 if [ ! -f "$state/ca.crt" ]; then
   rm -rf "$state/hosts"
