@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using System.Web;
-using System.Xml.XPath;
 using X.CommLib.Net.Miscellaneous;
 
 namespace RankTracker.Core.Searcher.BaiDu
@@ -29,23 +26,7 @@ namespace RankTracker.Core.Searcher.BaiDu
         /// </summary>
         protected override RankInfo[] ParseRankInfos(string webContent, string curUrl)
         {
-            var rankInfos = new List<RankInfo>();
-            var doc = HtmlDocumentHelper.CreateNavigator(webContent);
-            const string xpath = "//div[@id='content_left']/div[contains(@class, 'result')]";
-            foreach (XPathNavigator node in doc.Select(xpath))
-            {
-                var linkNode = node.SelectSingleNode(".//h3/a");
-                if (linkNode == null)
-                    continue;
-
-                var url = Url.CombinFullUrl(curUrl, HttpUtility.HtmlDecode(linkNode.GetAttribute("href", string.Empty)));
-                var showUrlNode = node.SelectSingleNode(".//*[contains(@class, 'c-showurl')]");
-                var host = showUrlNode == null ? string.Empty : ParseShowUrlHost(HttpUtility.HtmlDecode(showUrlNode.Value));
-                var title = HttpUtility.HtmlDecode(linkNode.Value).Trim();
-                rankInfos.Add(new RankInfo { Title = title, Url = url, Host = host });
-            }
-
-            return rankInfos.ToArray();
+            return ParseResults(webContent, curUrl, "//div[@id='content_left']/div[contains(@class, 'result')]", ".//h3/a");
         }
 
         /// <summary>
@@ -54,12 +35,7 @@ namespace RankTracker.Core.Searcher.BaiDu
         /// </summary>
         protected override string ParseNextUrl(string webContent, string curUrl)
         {
-            const string xpath = "//div[@id='page']/a[contains(., '下一页')]/@href";
-            var nextUrl = HtmlDocumentHelper.GetNodeValue(webContent, xpath);
-            if (string.IsNullOrWhiteSpace(nextUrl))
-                return null;
-
-            return Url.CombinFullUrl(curUrl, HttpUtility.HtmlDecode(nextUrl));
+            return ParseNextUrl(webContent, curUrl, "//div[@id='page']/a[contains(., '下一页')]/@href");
         }
 
         /// <summary>

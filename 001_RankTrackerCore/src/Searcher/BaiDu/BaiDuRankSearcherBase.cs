@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Web;
+using System.Xml.XPath;
 using X.CommLib.Net.Miscellaneous;
 
 namespace RankTracker.Core.Searcher.BaiDu
@@ -23,6 +26,41 @@ namespace RankTracker.Core.Searcher.BaiDu
             var originUrl = url;
             this.GetWebContentCore(ref originUrl, this.CurrentUrl);
             return originUrl;
+        }
+
+        /// <summary>
+        /// 取出页面中每个结果（resultXpath）的标题链接（linkXpath，href 为跳转链接）与显示网址（class 含 c-showurl）的主机名
+        /// </summary>
+        protected static RankInfo[] ParseResults(string webContent, string curUrl, string resultXpath, string linkXpath)
+        {
+            var rankInfos = new List<RankInfo>();
+            var doc = HtmlDocumentHelper.CreateNavigator(webContent);
+            foreach (XPathNavigator node in doc.Select(resultXpath))
+            {
+                var linkNode = node.SelectSingleNode(linkXpath);
+                if (linkNode == null)
+                    continue;
+
+                var url = Url.CombinFullUrl(curUrl, HttpUtility.HtmlDecode(linkNode.GetAttribute("href", string.Empty)));
+                var showUrlNode = node.SelectSingleNode(".//*[contains(@class, 'c-showurl')]");
+                var host = showUrlNode == null ? string.Empty : ParseShowUrlHost(HttpUtility.HtmlDecode(showUrlNode.Value));
+                var title = HttpUtility.HtmlDecode(linkNode.Value).Trim();
+                rankInfos.Add(new RankInfo { Title = title, Url = url, Host = host });
+            }
+
+            return rankInfos.ToArray();
+        }
+
+        /// <summary>
+        /// 下一页链接（xpath 取 href），没有时返回 null，搜索结束
+        /// </summary>
+        protected static string ParseNextUrl(string webContent, string curUrl, string xpath)
+        {
+            var nextUrl = HtmlDocumentHelper.GetNodeValue(webContent, xpath);
+            if (string.IsNullOrWhiteSpace(nextUrl))
+                return null;
+
+            return Url.CombinFullUrl(curUrl, HttpUtility.HtmlDecode(nextUrl));
         }
 
         /// <summary>

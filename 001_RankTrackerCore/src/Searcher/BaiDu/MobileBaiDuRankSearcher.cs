@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using System.Web;
-using System.Xml.XPath;
 using X.CommLib.Net.Miscellaneous;
 
 namespace RankTracker.Core.Searcher.BaiDu
@@ -42,23 +39,7 @@ namespace RankTracker.Core.Searcher.BaiDu
         /// </summary>
         protected override RankInfo[] ParseRankInfos(string webContent, string curUrl)
         {
-            var rankInfos = new List<RankInfo>();
-            var doc = HtmlDocumentHelper.CreateNavigator(webContent);
-            const string xpath = "//div[@id='results']/div[contains(@class, 'result')]";
-            foreach (XPathNavigator node in doc.Select(xpath))
-            {
-                var linkNode = node.SelectSingleNode(".//a[contains(@class, 'c-blocka')]");
-                if (linkNode == null)
-                    continue;
-
-                var url = Url.CombinFullUrl(curUrl, HttpUtility.HtmlDecode(linkNode.GetAttribute("href", string.Empty)));
-                var showUrlNode = node.SelectSingleNode(".//*[contains(@class, 'c-showurl')]");
-                var host = showUrlNode == null ? string.Empty : ParseShowUrlHost(HttpUtility.HtmlDecode(showUrlNode.Value));
-                var title = HttpUtility.HtmlDecode(linkNode.Value).Trim();
-                rankInfos.Add(new RankInfo { Title = title, Url = url, Host = host });
-            }
-
-            return rankInfos.ToArray();
+            return ParseResults(webContent, curUrl, "//div[@id='results']/div[contains(@class, 'result')]", ".//a[contains(@class, 'c-blocka')]");
         }
 
         /// <summary>
@@ -67,12 +48,7 @@ namespace RankTracker.Core.Searcher.BaiDu
         /// </summary>
         protected override string ParseNextUrl(string webContent, string curUrl)
         {
-            const string xpath = "//a[contains(@class, 'new-nextpage')]/@href";
-            var nextUrl = HtmlDocumentHelper.GetNodeValue(webContent, xpath);
-            if (string.IsNullOrWhiteSpace(nextUrl))
-                return null;
-
-            return Url.CombinFullUrl(curUrl, HttpUtility.HtmlDecode(nextUrl));
+            return ParseNextUrl(webContent, curUrl, "//a[contains(@class, 'new-nextpage')]/@href");
         }
 
         /// <summary>
