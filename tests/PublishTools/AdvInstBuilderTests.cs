@@ -12,6 +12,10 @@ namespace Tests.PublishTools
     [Collection("PublishTools")]
     public class AdvInstBuilderTests : HostProgramsFixture
     {
+        public AdvInstBuilderTests(HostPrograms programs) : base(programs)
+        {
+        }
+
         private string NewProject()
         {
             var aip = Path.Combine(Root, "Install", "Install.aip");

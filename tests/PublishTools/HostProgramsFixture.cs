@@ -4,29 +4,30 @@ using System.IO;
 using Microsoft.CSharp;
 using Microsoft.Win32;
 using X.CommLib.Miscellaneous;
+using Xunit;
 
 namespace Tests.PublishTools
 {
     /// <summary>
-    /// Installs the stand-ins of Advanced Installer, .NET Reactor and FreeFileSync in a temp folder,
-    /// writes the registry keys the code reads to find them, and points the desktop into the temp
-    /// folder; Dispose undoes all of it.
+    /// Installs the stand-ins of Advanced Installer, .NET Reactor and FreeFileSync in a temp folder
+    /// once for the collection and writes the registry keys the code reads to find them; Dispose
+    /// removes both.
     /// </summary>
-    public abstract class HostProgramsFixture : IDisposable
+    public sealed class HostPrograms : IDisposable
     {
         private const string ReactorKey = @"NETReactorproj\Shell\Load .NET Reactor Project File\Command";
+        private const string FreeFileSyncKey = @"SOFTWARE\Wow6432Node\FreeFileSync";
         private readonly string advInstKey = GetSystemInfo.Is64BitSystem() && !GetSystemInfo.IsWow64Process()
             ? @"SOFTWARE\Wow6432Node\Caphyon\Advanced Installer\" : @"SOFTWARE\Caphyon\Advanced Installer\";
-        private const string FreeFileSyncKey = @"SOFTWARE\Wow6432Node\FreeFileSync";
-        private readonly string oldDesktop = Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
-        private readonly string oldDirectory = Directory.GetCurrentDirectory();
+        private readonly string programs = Path.Combine(Path.GetTempPath(), "h9-programs-" + Guid.NewGuid().ToString("N"));
 
-        protected readonly string Root = Path.Combine(Path.GetTempPath(), "h9-" + Guid.NewGuid().ToString("N"));
-        protected string Desktop => Path.Combine(Root, "Desktop");
+        private readonly string oldRegistry = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
 
-        protected HostProgramsFixture()
+        public HostPrograms()
         {
-            var programs = Path.Combine(Root, "Programs");
+            // Mono keeps the machine registry in files; a store of this run's own keeps runs that
+            // go on at the same time on this machine from removing each other's keys.
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(programs, "registry"));
             var here = AppDomain.CurrentDomain.BaseDirectory;
             // The code checks "<path>\bin\x86\AdvancedInstaller.com" as one file name, while the
             // process start turns the backslashes into folders: both are there.
@@ -46,14 +47,45 @@ namespace Tests.PublishTools
             {
                 key.SetValue("InstallDir", Path.Combine(programs, "FreeFileSync"));
             }
-            Directory.CreateDirectory(Desktop);
-            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Desktop);
         }
 
         private static void Copy(string source, string target)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(target));
             File.Copy(source, target, true);
+        }
+
+        public void Dispose()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(advInstKey, false);
+            Registry.LocalMachine.DeleteSubKeyTree(FreeFileSyncKey, false);
+            Registry.ClassesRoot.DeleteSubKeyTree("NETReactorproj", false);
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", oldRegistry);
+            Directory.Delete(programs, true);
+        }
+    }
+
+    [CollectionDefinition("PublishTools")]
+    public class PublishToolsCollection : ICollectionFixture<HostPrograms>
+    {
+    }
+
+    /// <summary>
+    /// A temp folder per test, with the desktop pointed into it; Dispose restores the desktop and
+    /// the current directory and deletes the folder.
+    /// </summary>
+    public abstract class HostProgramsFixture : IDisposable
+    {
+        private readonly string oldDesktop = Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
+        private readonly string oldDirectory = Directory.GetCurrentDirectory();
+
+        protected readonly string Root = Path.Combine(Path.GetTempPath(), "h9-" + Guid.NewGuid().ToString("N"));
+        protected string Desktop => Path.Combine(Root, "Desktop");
+
+        protected HostProgramsFixture(HostPrograms programs)
+        {
+            Directory.CreateDirectory(Desktop);
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Desktop);
         }
 
         /// <summary>
@@ -75,9 +107,6 @@ namespace Tests.PublishTools
         {
             Directory.SetCurrentDirectory(oldDirectory);
             Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", oldDesktop);
-            Registry.LocalMachine.DeleteSubKeyTree(advInstKey, false);
-            Registry.LocalMachine.DeleteSubKeyTree(FreeFileSyncKey, false);
-            Registry.ClassesRoot.DeleteSubKeyTree("NETReactorproj", false);
             Directory.Delete(Root, true);
         }
     }

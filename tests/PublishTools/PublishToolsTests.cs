@@ -13,6 +13,10 @@ namespace Tests.PublishTools
     [Collection("PublishTools")]
     public class PublishToolsTests : HostProgramsFixture
     {
+        public PublishToolsTests(HostPrograms programs) : base(programs)
+        {
+        }
+
         private static readonly string Data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "PublishTools");
 
         private string CopyApp()
