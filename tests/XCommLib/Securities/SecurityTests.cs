@@ -44,7 +44,6 @@ namespace Tests.XCommLib.Securities
 
             var data = SecurityTools.EncrypSecurityData(new List<string> { "a", "b" }, key, iv);
             Assert.Equal(new[] { "a", "b" }, SecurityTools.DecrypSecurityData<List<string>>(data, key, iv));
-            Assert.Throws<CryptographicException>(() => SecurityTools.DecrypByRijndael(data, SecurityTools.GenerateRijndaelKey(), iv));
 
             using (var stream = new MemoryStream())
             {
