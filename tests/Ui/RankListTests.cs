@@ -77,6 +77,7 @@ namespace Tests.Ui
             Assert.Equal(new[] { "9", "10", "2位内无排名", "无结果", "未找到" }, values);
         }
 
+        /// <summary>The rank list with its first row clicked, as a user does once it loads, shows that keyword's detail rows alone.</summary>
         [Fact]
         public void RankListShowsOneRowPerKeywordWithEachEnginesRank()
         {
@@ -99,6 +100,12 @@ namespace Tests.Ui
                 Assert.Equal(engines[1].EngineName, dataSet.SummaryRank.Columns["engine1Rank"].Caption);
                 Assert.Equal(new object[] { "无结果", "4" }, new[] { rows[0]["engine0Rank"], rows[0]["engine1Rank"] });
                 Assert.Equal("www.target.example", rows[0]["domins"]);
+
+                var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+                typeof(MyRankControl).GetMethod("MainGridControlClick", flags).Invoke(control, new object[] { control, EventArgs.Empty });
+                var detail = (DevExpress.XtraGrid.GridControl)typeof(MyRankControl).GetField("detailGridControl", flags).GetValue(control);
+                var keywordColumn = detail.Columns.Cast<System.Windows.Forms.DataGridViewColumn>().Single(c => ((DevExpress.XtraGrid.Columns.GridColumn)c.Tag).FieldName == "keyword");
+                Assert.Equal(new[] { "k2", "k2" }, detail.Rows.Cast<System.Windows.Forms.DataGridViewRow>().Select(r => r.Cells[keywordColumn.Index].Value));
             }
         }
     }

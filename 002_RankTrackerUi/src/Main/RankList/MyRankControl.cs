@@ -170,12 +170,13 @@ namespace RankTracker.Ui.Main.RankList
                 }
                 var keyword = row.KeyWord;
                 var table = this.rankDataSet.rankHistory;
+                // The detail grid binds to the whole rankHistory table, but it shows that table's
+                // DefaultView, which carries the keyword filter set just below. The filter comes
+                // after the binding, because binding a new data source may clear the view's filter.
+                rankHistoryBindingSource.DataSource = table;
                 // Doubling single quotes keeps a keyword such as "it's" from ending the filter
                 // literal early. The filter then matches "it''s" as the text it's.
                 table.DefaultView.RowFilter = string.Format("keyword = '{0}'", keyword.Replace("'", "''"));
-                // The detail grid binds to the whole rankHistory table, but it shows that table's
-                // DefaultView, which carries the keyword filter set just above.
-                rankHistoryBindingSource.DataSource = table;
 
                 spliter.PanelVisibility = DevExpress.XtraEditors.SplitPanelVisibility.Both;
             }
