@@ -37,6 +37,7 @@ namespace Tests.DbTools
                 {
                     _dbTool.CreateAutoincrementDataColumn("Id"),
                     _dbTool.CreateDataColumn("Name", typeof(string), "none", false, 64),
+                    _dbTool.CreateDataColumn("Checked", typeof(bool), true),
                 };
                 _dbTool.CreateOrUpdateTable(connection, "Words", columns, null);
                 _dbTool.InsertTableData(connection, "Words", new Dictionary<string, object> { { "Name", "a" } });
@@ -45,8 +46,8 @@ namespace Tests.DbTools
                 _dbTool.CreateOrUpdateTable(connection, "Words", wider, null);
                 _dbTool.InsertTableData(connection, "Words", new Dictionary<string, object> { { "Name", "b" }, { "Rank", 3 } });
 
-                Assert.Equal(new[] { "Id", "Name", "Rank" }, _dbTool.GetTableColumnInfos(connection, "Words").Select(c => c.Name));
-                Assert.Equal(new[] { "a:0", "b:3" }, connection.Query<string>("select Name || ':' || Rank from Words order by Id"));
+                Assert.Equal(new[] { "Id", "Name", "Checked", "Rank" }, _dbTool.GetTableColumnInfos(connection, "Words").Select(c => c.Name));
+                Assert.Equal(new[] { "a:0:1", "b:3:1" }, connection.Query<string>("select Name || ':' || Rank || ':' || Checked from Words order by Id"));
                 Assert.Equal(2, _dbTool.GetLastInsertRowId(connection));
                 Assert.Contains("Words", _dbTool.GetUserTableNames(connection));
             }

@@ -263,8 +263,9 @@ namespace X.CommLib.DbTools
             string defValueStr = null;
             if(defValue != null && !(defValue is DBNull))
             {
-                // Non-DATETIME defaults are written inside double quotes whatever their type.
-                defValueStr = string.Format("\"{0}\"", defValue);
+                // A bool default is written as 1 or 0, the way SQLite holds the column's bools; other
+                // defaults are written inside double quotes.
+                defValueStr = defValue is bool ? ((bool)defValue ? "1" : "0") : string.Format("\"{0}\"", defValue);
             }
 
             //sqlite的datetime特殊处理
