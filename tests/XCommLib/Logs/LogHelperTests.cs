@@ -17,12 +17,12 @@ namespace Tests.XCommLib.Logs
             using (var dir = new TempDir())
             {
                 LogHelper.ConfigureDefaultLog4Net(dir.Path, "rank");
+                var log = LogManager.GetLogger(typeof(LogHelperTests));
+                var writer = new Thread(() => LogHelper.WriteLog(log,
+                    new LoggingEventArgs(LoggingType.Warn, "第一条", null),
+                    new LoggingEventArgs("出错了", new InvalidOperationException("boom")))) { Name = "写日志的线程" };
                 try
                 {
-                    var log = LogManager.GetLogger(typeof(LogHelperTests));
-                    var writer = new Thread(() => LogHelper.WriteLog(log,
-                        new LoggingEventArgs(LoggingType.Warn, "第一条", null),
-                        new LoggingEventArgs("出错了", new InvalidOperationException("boom"))));
                     writer.Start();
                     writer.Join();
                 }
@@ -42,7 +42,7 @@ namespace Tests.XCommLib.Logs
                 Assert.Equal(LoggingType.Error, logs[1].Type);
                 Assert.StartsWith("出错了", logs[1].Message);
                 Assert.Contains("InvalidOperationException: boom", logs[1].Message);
-                Assert.Equal(logs[0].Thread, logs[1].Thread);
+                Assert.Equal(writer.ManagedThreadId, logs[1].Thread);
                 Assert.True((DateTime.Now - logs[1].Date).TotalMinutes < 1);
             }
         }
