@@ -6,7 +6,7 @@ set -uo pipefail
 cd "$(dirname "$0")/.."
 
 # --- Debian packages ---
-packages="mono-complete xvfb libsqlite3-0 python3 openssl gcc libc6-dev fonts-droid-fallback"
+packages="mono-complete xvfb libsqlite3-0 python3 openssl gcc libc6-dev libfreetype-dev fonts-droid-fallback"
 missing=""
 for p in $packages; do dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"; done
 if [ -n "$missing" ]; then

@@ -1,9 +1,11 @@
 /*
  * Stand-in for the Windows DLLs that X.CommLib calls through P/Invoke: Shlwapi.dll
  * (StrFormatByteSize), kernel32.dll (CreateSymbolicLink, LocalFree), shell32.dll
- * (CommandLineToArgvW) and User32.dll (SetForegroundWindow, ShowWindowAsync).
- * X.CommLib.dll.config maps those DLL names to this library (libwinapi.so).
+ * (CommandLineToArgvW), User32.dll (SetForegroundWindow, ShowWindowAsync, SendMessage) and gdi32.dll
+ * (AddFontResource). X.CommLib.dll.config maps those DLL names to this library (libwinapi.so).
  */
+#include <ft2build.h>
+#include FT_FREETYPE_H
 #include <errno.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -140,4 +142,34 @@ int SetForegroundWindow(void *hWnd)
 int ShowWindowAsync(void *hWnd, int cmdShow)
 {
     return 1;
+}
+
+/* User32: no windows here to reach (FontHelper broadcasts WM_FONTCHANGE); answers as on success. */
+intptr_t SendMessage(void *hWnd, unsigned int msg, intptr_t wParam, intptr_t lParam)
+{
+    return 0;
+}
+
+/* gdi32: a bare file name is looked up in %windir%\Fonts, as Windows does. Returns the number of
+ * fonts the file holds, as FreeType reads it, and 0 when it is not a font file. There is no GDI
+ * here to add them to. */
+int AddFontResource(const char *fileName)
+{
+    char path[4096];
+    const char *windir = getenv("windir");
+    if (windir && !strpbrk(fileName, "/\\"))
+        snprintf(path, sizeof(path), "%s/Fonts/%s", windir, fileName);
+    else
+        snprintf(path, sizeof(path), "%s", fileName);
+    for (char *p = path; *p; p++) if (*p == '\\') *p = '/';
+    FT_Library library;
+    FT_Face face;
+    int count = 0;
+    if (FT_Init_FreeType(&library)) return 0;
+    if (!FT_New_Face(library, path, -1, &face)) {
+        count = (int)face->num_faces;
+        FT_Done_Face(face);
+    }
+    FT_Done_FreeType(library);
+    return count;
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing.Text;
 using System.IO;
 using System.IO.Compression;
@@ -84,6 +85,33 @@ namespace Tests.Office
             Assert.True(fontHelper.FontIsInstalled(family));
             Assert.True(fontHelper.FontIsInstalled(family.Name.ToUpperInvariant()));
             Assert.False(fontHelper.FontIsInstalled("No Such Font " + Guid.NewGuid()));
+        }
+
+        [Fact]
+        public void InstallZipFont_CopiesEachFontIntoWindirFontsAndAddsIt()
+        {
+            var windir = Path.Combine(_dir, "Windows");
+            Directory.CreateDirectory(Path.Combine(windir, "Fonts"));
+            var fontFile = Directory.GetFiles("/usr/share/fonts", "*.ttf", SearchOption.AllDirectories).First();
+            var zipPath = Path.Combine(_dir, "fonts.zip");
+            using (var zip = ZipFile.Open(zipPath, ZipArchiveMode.Create))
+                zip.CreateEntryFromFile(fontFile, "fonts/" + Path.GetFileName(fontFile));
+            var fontHelper = new FontHelper();
+            var failures = new List<X.CommLib.Threader.LoggingEventArgs>();
+            fontHelper.OnLogginEvent += (sender, e) => failures.Add(e);
+
+            Environment.SetEnvironmentVariable("windir", windir);
+            try
+            {
+                fontHelper.InstallZipFont(zipPath);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("windir", null);
+            }
+
+            Assert.Empty(failures);
+            Assert.True(File.Exists(Path.Combine(windir, "Fonts", Path.GetFileName(fontFile))));
         }
 
         [Fact]
