@@ -43,6 +43,9 @@ namespace Tests.DbTools
                     Assert.Equal(1, _dbTool.GetLastInsertRowId(connection));
 
                     Assert.Contains(tableName, _dbTool.GetUserTableNames(connection));
+                    Assert.True(_dbTool.CreateIndex(connection, tableName + "_checked", tableName, new[] { "Checked", "Word" }, false));
+                    Assert.True(_dbTool.UserIndexIsExist(connection, tableName + "_checked"));
+                    Assert.False(_dbTool.CreateIndex(connection, tableName + "_checked", tableName, new[] { "Checked" }, false));
                     Assert.Equal("排名'\\", _dbTool.ExecuteScalar<string>($"select Word from {_dbTool.FormatColumnName(tableName)} where Checked = 1;", connection));
                     Assert.Equal(1, _dbTool.UpdateTableData(connection, tableName,
                         new Dictionary<string, object> { { "Checked", 0 } }, new Dictionary<string, object> { { "Id", 1 } }));
