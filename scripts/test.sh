@@ -38,7 +38,8 @@ export MONO_IOMAP=all
 packages_dir=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 runner="$packages_dir/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 out=$(mktemp)
-xvfb-run -a mono "$runner" tests/bin/Debug/net48/RankTracker.Tests.dll -noshadow 2>&1 | tee "$out"
+# one test class at a time: Mono's System.Web configuration and GDI+ are not safe across parallel test classes
+xvfb-run -a mono "$runner" tests/bin/Debug/net48/RankTracker.Tests.dll -noshadow -parallel none 2>&1 | tee "$out"
 code=${PIPESTATUS[0]}
 summary=$(grep -E 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+' "$out" | tail -n 1)
 total=$(echo "$summary" | sed -E 's/.*Total: ([0-9]+).*/\1/')
