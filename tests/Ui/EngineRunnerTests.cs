@@ -68,7 +68,8 @@ namespace Tests.Ui
             {
                 var engine = new LocalPageEngine();
                 var runner = new EngineRunner { RankStore = s.Ranks };
-                runner.AddEngineAndKeywords(new[] { engine }, new[] { "k1", "k2" });
+                runner.AddEngineAndKeywords(new[] { engine }, new[] { "old" });
+                runner.KeyWords = new System.Collections.Generic.Dictionary<IEngine, string[]> { { engine, new[] { "k1", "k2" } } };
 
                 var report = runner.Run().Single();
 

@@ -101,6 +101,7 @@ namespace RankTracker.Core.Searcher
         public void Reset()
         {
             this.lastRank = 0;
+            this.currentInfo = null;
             this.CurrentPage = 0;
             this.isInit = false;
             this.CurrentUrl = string.Empty;

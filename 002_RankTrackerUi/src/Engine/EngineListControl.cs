@@ -264,7 +264,7 @@ namespace RankTracker.Ui.Engine {
             if (engine == null) {
                 return;
             }
-            EngineConfigForm engineConfigForm = new EngineConfigForm();
+            using EngineConfigForm engineConfigForm = new EngineConfigForm();
             engineConfigForm.Setup(engine);
             // Nothing is saved unless the dialog returns OK.
             if (engineConfigForm.ShowDialog() != DialogResult.OK) {

@@ -72,6 +72,9 @@ namespace RankTracker.Ui.Guide
             labelControl3 = new DevExpress.XtraEditors.LabelControl();
             defaultLookAndFeel1 = new DevExpress.LookAndFeel.DefaultLookAndFeel();
             styleController1 = new DevExpress.XtraEditors.StyleController();
+            components = new System.ComponentModel.Container();
+            components.Add(defaultLookAndFeel1);
+            components.Add(styleController1);
             openFileDialog = new System.Windows.Forms.OpenFileDialog();
             ((System.ComponentModel.ISupportInitialize)(wizardControl)).BeginInit();
             wizardControl.SuspendLayout();

@@ -1207,7 +1207,7 @@ namespace X.CommLib.AdvInstTools
 			string commandArgument = string.Format("{0} {1}", command, parser);
 			PostLoggingMessage(LoggingType.Debug, string.Format(Resources.AdvInstBuilder_OperationParameters, commandArgument));
 			ProcessStartInfo startInfo = ConsoleCommand.CreateConsoleAppStartInfo(advCmdPath, commandArgument, WorkingDirectory);
-			Process appProcess = Process.Start(startInfo);
+			using Process appProcess = Process.Start(startInfo);
 			if (appProcess == null)
 			{
 				throw new InvalidOperationException("启动设置命令失败");

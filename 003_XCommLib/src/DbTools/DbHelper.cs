@@ -1087,8 +1087,9 @@ namespace X.CommLib.DbTools
             int? maxLen = null, object defValue = null )
         {
             // The default value is written as its string form with no quoting. DEFAULT 32 stays
-            // numeric, and a string default such as "332244" is emitted as DEFAULT 332244.
-            string defValueCom = defValue == null ? null : $" DEFAULT {defValue} ";
+            // numeric, and a string default such as "332244" is emitted as DEFAULT 332244. A column
+            // without a default (null or DBNull) gets no DEFAULT clause.
+            string defValueCom = defValue == null || defValue is DBNull ? null : $" DEFAULT {defValue} ";
 
             // A length is written only when maxLen is 0 or more. DataColumn.MaxLength is -1 when
             // unset, which produces no length, while 128 produces "(128)".
@@ -1117,7 +1118,7 @@ namespace X.CommLib.DbTools
         /// A missing entry raises FileNotFoundException carrying connName as the file name, not a
         /// null reference.
         /// </summary>
-        private static ConnectionStringSettings GetConnectionString( string connName, string configPath = null )
+        protected static ConnectionStringSettings GetConnectionString( string connName, string configPath = null )
         {
             Configuration configuration = AppConfigReader.LoadConfiguration(configPath);
             ConnectionStringSettings connString = configuration.ConnectionStrings.ConnectionStrings[ connName ];
@@ -1188,10 +1189,9 @@ namespace X.CommLib.DbTools
         /// </summary>
         public new TConnection CreateConnectionFromConfig( string connName, string configPath = null )
         {
-            // This version reads only the application's own configuration through
-            // ConfigurationManager, and configPath is not consulted. An unknown connName makes
-            // connString null here.
-            ConnectionStringSettings connString = ConfigurationManager.ConnectionStrings[ connName ];
+            // Reads the entry from configPath, or from the application's own configuration when it
+            // is null; an unknown connName raises FileNotFoundException.
+            ConnectionStringSettings connString = GetConnectionString(connName, configPath);
             return CreateConnection(connString.ConnectionString);
         }
         public virtual TConnection CreateConnection( string connectionString )

@@ -58,6 +58,7 @@ namespace X.CommLib.DbTools
         }
         public void CreateDbFile(string dbPath, bool overWrite, string provider)
         {
+            Catalog catalog = null;
             try
             {
                 if (File.Exists(dbPath))
@@ -75,7 +76,7 @@ namespace X.CommLib.DbTools
                     Directory.CreateDirectory(dirPath);
                 }
                 //要使用这个引用以外的就需要添加引用 右击References--add---COM--Microsoft ADO Ext. 2.8 for DDL andsecurity
-                Catalog catalog = new Catalog();
+                catalog = new Catalog();
                 string connectionString = GetConnectionString(dbPath, provider);
                 catalog.Create(connectionString);
                 // The catalog holds the new database open, so its connection is closed and the COM
@@ -87,6 +88,7 @@ namespace X.CommLib.DbTools
             }
             catch (Exception dbCreateException)
             {
+                ComObjectDisposeHelper.DisposeObject(catalog);
                 // Every failure, including the already-exists case, reaches the caller wrapped in
                 // ApplicationException.
                 throw new ApplicationException(Resources.OleDbTool_CreateDbFile_FailedToCreateAccessdatabase, dbCreateException);
@@ -166,13 +168,13 @@ namespace X.CommLib.DbTools
             var dataType = column.DataType;
             var maxLenth = column.MaxLength;
 
-            // Both int and long map to Long, and short maps to Byte, so larger values may not fit
-            // the column.
+            // Both int and long map to Long, so larger long values may not fit the column; short
+            // maps to Short.
             var keyValues = new Dictionary<Type, string>
             {
                 {typeof(int),"Long"},
                 {typeof(long),"Long"},
-                {typeof(short),"Byte"},
+                {typeof(short),"Short"},
                 {typeof(byte),"Byte"},
                 {typeof(bool),"BIT"},
                 {typeof(float),"float"},
@@ -310,13 +312,13 @@ namespace X.CommLib.DbTools
 
         protected override DbParameter CreateCommandParameter(DbCommand command, string name, object value)
         {
-            // A DateTime is sent as DBDate. This parameter's name is never set, so it relies on
-            // position in the command.
+            // A DateTime is sent as Date, which keeps the time of day. This parameter's name is
+            // never set, so it relies on position in the command.
             if (value is DateTime)
             {
                 var paramater = new OleDbParameter
                 {
-                    OleDbType = OleDbType.DBDate,
+                    OleDbType = OleDbType.Date,
                     Value = value,
                 };
                 return paramater;

@@ -43,7 +43,7 @@ namespace X.CommLib.DbTools
                     var transaction = connection.BeginTransaction();
                     try
                     {
-                        // With no table names, results is empty and Max throws after the commit.
+                        // With no table names, results is empty and the count is 0.
                         var commands = Array.ConvertAll(tableNames, tablename => $"delete from {dbtool.FormatColumnName(tablename)} ;");
 
                         var results = Array.ConvertAll(commands, sql =>
@@ -54,7 +54,7 @@ namespace X.CommLib.DbTools
 
                         transaction.Commit();
 
-                        return results.Max();
+                        return results.DefaultIfEmpty().Max();
                     }
                     catch
                     {
@@ -179,7 +179,15 @@ namespace X.CommLib.DbTools
         public SQLiteConnection OpenConnection()
         {
             var connection = GetConnection();
-            connection.Open();
+            try
+            {
+                connection.Open();
+            }
+            catch
+            {
+                connection.Dispose();
+                throw;
+            }
             return connection;
         }
     }

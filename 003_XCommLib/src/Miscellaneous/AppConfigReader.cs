@@ -263,7 +263,7 @@ namespace X.CommLib.Miscellaneous
         public string GetConnectionString(string key)
         {
             var connectAppValue = Configuration.ConnectionStrings.ConnectionStrings[key];
-            var connectValue = connectAppValue.ConnectionString;
+            var connectValue = connectAppValue?.ConnectionString;
             return connectValue;
         }
 

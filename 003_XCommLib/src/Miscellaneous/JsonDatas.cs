@@ -184,7 +184,8 @@ namespace X.CommLib.Miscellaneous
             if (string.IsNullOrWhiteSpace(json))
                 return;
 
-            var jsonValues = JsonConvert.DeserializeObject<Dictionary<string, object>>(json, SerializerSettings);
+            // 读取时不按 $type 创建类型，对象值保留为 Json 元素，由 GetValue 转换
+            var jsonValues = JsonConvert.DeserializeObject<Dictionary<string, object>>(json, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.None });
             // 从每个 jsonValue 中获取预设置的 Json 值
             SetValues(jsonValues);
         }

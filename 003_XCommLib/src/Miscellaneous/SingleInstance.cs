@@ -90,15 +90,15 @@ namespace X.CommLib.Miscellaneous
             Process current = Process.GetCurrentProcess();
             string currentFileName = current.MainModule.FileName;
 
-            // Matching is by process name only, so any other process with the same name counts as
-            // the running instance.
+            // Another process with the same name counts as the running instance only when it runs
+            // the same file.
             Process[] processes = Process.GetProcessesByName(current.ProcessName);
 
             //遍历与当前进程名称相同的进程列表
             foreach (Process process in processes)
             {
                 //如果实例已经存在则忽略当前进程
-                if (process.Id != current.Id)
+                if (process.Id != current.Id && string.Equals(process.MainModule.FileName, currentFileName, StringComparison.OrdinalIgnoreCase))
                 {
                     return process;
                 }

@@ -104,7 +104,7 @@ namespace X.CommLib.Miscellaneous
             // The missing parent folder is created before writing, because XmlDocument.Save does
             // not create it.
             string directoryName = Path.GetDirectoryName(filePath);
-            if (directoryName != null && !Directory.Exists(directoryName))
+            if (!string.IsNullOrEmpty(directoryName) && !Directory.Exists(directoryName))
             {
                 Directory.CreateDirectory(directoryName);
             }

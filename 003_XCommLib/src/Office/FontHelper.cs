@@ -70,6 +70,7 @@ namespace X.CommLib.Office
                 //标准字体，有安装文件
                 InstallFont(tempFolder);
             }
+            Directory.Delete(tempFolder, true);
         }
 
         /// <summary>
@@ -196,7 +197,7 @@ namespace X.CommLib.Office
             string fontinstPath = string.IsNullOrEmpty(folder) ? @"fontinst.inf" : Path.Combine(folder, @"fontinst.inf");
             if (File.Exists(fontinstPath))
             {
-                Process process = Process.Start(installer);
+                using Process process = Process.Start(installer);
                 if (process != null)
                 {
                     process.WaitForExit(5000);
@@ -208,7 +209,7 @@ namespace X.CommLib.Office
                 foreach (string fontPath in fonts)
                 {
                     string fileName = CopyFontToFontsDirectory(fontPath);
-                    var process = Process.Start(installer, fileName);
+                    using var process = Process.Start(installer, fileName);
                     if (null != process)
                     {
                         process.WaitForExit(5000);

@@ -31,7 +31,7 @@ namespace X.CommLib.PublishTools
             args.AddArg("project", projectFilePath);
             var startInfo = Consoles.ConsoleCommand.CreateConsoleAppStartInfo(appPath, args.ArgString, directory);
 
-            var process = System.Diagnostics.Process.Start(startInfo);
+            using var process = System.Diagnostics.Process.Start(startInfo);
             if (process == null)
             {
                 throw new NotSupportedException("启动编译程序失败");

@@ -155,7 +155,7 @@ namespace X.CommLib.PublishTools
                 });
             }
 
-            var process = Process.Start(startInfo);
+            using var process = Process.Start(startInfo);
             process.WaitForExit();
         }
 

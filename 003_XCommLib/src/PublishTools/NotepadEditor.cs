@@ -35,7 +35,7 @@ namespace X.CommLib.PublishTools
             try
             {
                 File.WriteAllText(path, message);
-                Process process = Process.Start(@"Notepad.exe", path);
+                using Process process = Process.Start(@"Notepad.exe", path);
                 if (null == process)
                 {
                     throw new NotSupportedException(@"无法控制记事本");

@@ -69,6 +69,7 @@ namespace X.CommLib.Securities
         private T DecodeData<T>(DataInfo dataInfo)
         {
             var provider = GetProvider();
+            using var ownProvider = Provider == null ? provider : null;
             var key = GenerateKey(dataInfo);
             var iv = dataInfo.Iv;
             using (var memStream = new MemoryStream(dataInfo.Data, false))
@@ -80,6 +81,7 @@ namespace X.CommLib.Securities
         private DataInfo GenerateDataInfo(object obj)
         {
             var provider = GetProvider();
+            using var ownProvider = Provider == null ? provider : null;
             var key = GenerateKey(provider);
             var iv = GenerateIv(provider);
 
@@ -110,7 +112,7 @@ namespace X.CommLib.Securities
             if (key == null || key.Length == 0)
             {
                 provider.GenerateKey();
-                key = provider.Key;
+                key = Key = provider.Key;
             }
             return key;
         }

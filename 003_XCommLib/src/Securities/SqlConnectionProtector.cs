@@ -46,6 +46,8 @@ namespace X.CommLib.Securities
 
             //Get the section entry
             var section = config.GetSection(sectionName);
+            if (section == null)
+                throw new FileNotFoundException("没有找到对应节点", sectionName);
             //Get config section info
             var info = section.SectionInformation;
             //Check if it's encrypted

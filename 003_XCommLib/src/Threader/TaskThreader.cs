@@ -156,8 +156,8 @@ namespace X.CommLib.Threader
 
             while (DateTime.Now < endTime && !parameter.NeedStop)
             {
-                //等待，500毫秒Sleep间隔以便及时响应停止请求
-                Thread.Sleep(500);
+                //等待，至多500毫秒Sleep间隔以便及时响应停止请求
+                Thread.Sleep(Math.Max(0, Math.Min(500, (int)(endTime - DateTime.Now).TotalMilliseconds)));
             }
         }
 

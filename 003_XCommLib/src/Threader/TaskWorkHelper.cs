@@ -342,6 +342,11 @@ namespace X.CommLib.Threader
                                                 catch (Exception err)
                                                 {
                                                     PostLoggingMessage(string.Format("后台监控线程发生错误，{0}", err.Message), err);
+                                                    if (cancellationToken.IsCancellationRequested)
+                                                    {
+                                                        break;
+                                                    }
+                                                    Thread.Sleep(300);
                                                 }
                                             }
                                         })

@@ -18,6 +18,7 @@ namespace Tests.XCommLib.Miscellaneous
                 json.SetValue("name", "排名");
                 json.SetValue("count", 3);
                 json.SetValue("when", when);
+                json.SetValue("list", new System.Collections.Generic.List<int> { 1, 2 });
                 json.Save();
 
                 var loaded = new JsonDatas();
@@ -26,6 +27,10 @@ namespace Tests.XCommLib.Miscellaneous
                 Assert.Equal(3, loaded.GetValue("count", 0));
                 Assert.Equal(when, loaded.GetValue("when", DateTime.MinValue));
                 Assert.Equal(-1, loaded.GetValue("missing", -1));
+                Assert.Equal(new[] { 1, 2 }, loaded.GetValue<System.Collections.Generic.List<int>>("list"));
+                Assert.DoesNotContain("$type", loaded.Keys);
+                loaded.LoadFromJson("{\"text\": {\"$type\": \"System.Text.StringBuilder, mscorlib\"}}");
+                Assert.IsNotType<System.Text.StringBuilder>(loaded["text"]);
             }
         }
 
@@ -46,6 +51,9 @@ namespace Tests.XCommLib.Miscellaneous
                 Assert.Equal("<a href='x'>example.com</a>", loaded["domain"]);
                 Assert.Equal("none", loaded.GetProperty("missing", "none"));
                 Assert.Throws<System.IO.FileNotFoundException>(() => new XMLValuesCore("settings").Save());
+                loaded.Save("XmlValuesCoreTests.xml");
+                Assert.Equal("<a href='x'>example.com</a>", new XMLValuesCore("XmlValuesCoreTests.xml", "settings")["domain"]);
+                System.IO.File.Delete("XmlValuesCoreTests.xml");
             }
         }
 

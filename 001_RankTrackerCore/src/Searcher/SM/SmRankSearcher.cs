@@ -74,7 +74,7 @@ namespace RankTracker.Core.Searcher.SM
             var query = HttpUtility.ParseQueryString(uri.Query);
             var origin = query["src"];
             if (!string.IsNullOrWhiteSpace(origin))
-                return HttpUtility.UrlDecode(origin);
+                return origin;
 
             return url;
         }

@@ -82,7 +82,7 @@ namespace RankTracker.Ui.Engine.Working
 			}
 			Func<IEngine, string[], string[]> updateValueFactory = (key, words) =>
 				 {
-					 return words;
+					 return keywords;
 
 				 };
 			// Adding an engine that is already present replaces its keyword list rather than
@@ -178,7 +178,7 @@ namespace RankTracker.Ui.Engine.Working
 					}
 					var finishedTime = DateTime.Now;
 					spanList.Add(finishedTime - startTime);
-					remainTime = CountRemainTime(keywordcount - i, spanList);
+					remainTime = CountRemainTime(keywordcount - i - 1, spanList);
 					SendProgressEvent(engine, i + 1, keywordcount, remainTime, logMessage, error);
 				}
 				SendProgressEvent(engine, keywordcount, keywordcount, TimeSpan.Zero, "工作完成");
