@@ -50,6 +50,7 @@ namespace Tests.DbTools
                 Assert.Equal(new[] { "a:0:1", "b:3:1" }, connection.Query<string>("select Name || ':' || Rank || ':' || Checked from Words order by Id"));
                 Assert.Equal(2, _dbTool.GetLastInsertRowId(connection));
                 Assert.Contains("Words", _dbTool.GetUserTableNames(connection));
+                Assert.True(new DbHelper().CreateTable(connection, "Plain", new[] { new System.Data.DataColumn("Name", typeof(string)) }));
             }
         }
 

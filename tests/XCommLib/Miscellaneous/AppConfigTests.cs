@@ -35,6 +35,7 @@ namespace Tests.XCommLib.Miscellaneous
             Assert.Equal(TimeSpan.FromSeconds(1.5), reader.GetAppTimSpan("wait", TimeSpan.Zero));
             Assert.Equal("none", reader.GetAppString("missing", "none"));
             Assert.Equal("Data Source=a.db", reader.GetConnectionString("db"));
+            Assert.Equal("Data Source=a.db", new X.CommLib.DbTools.SqliteDbTool().CreateConnectionFromConfig("db", _config).ConnectionString);
 
             var writer = new AppConfigWriter(_config);
             var changed = new List<string>();

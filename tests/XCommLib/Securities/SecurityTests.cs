@@ -65,6 +65,10 @@ namespace Tests.XCommLib.Securities
             new EncryptedDataStore { SaveKey = true, Provider = new RijndaelManaged() }.WriteData(path, new List<int> { 1, 2 });
 
             Assert.Equal(new[] { 1, 2 }, new EncryptedDataStore { Provider = new RijndaelManaged() }.ReadData<List<int>>(path));
+
+            var store = new EncryptedDataStore();
+            store.WriteData(path, new List<int> { 3 });
+            Assert.Equal(new[] { 3 }, store.ReadData<List<int>>(path));
         }
     }
 }

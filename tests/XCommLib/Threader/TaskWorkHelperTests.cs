@@ -28,5 +28,16 @@ namespace Tests.XCommLib.Threader
             Assert.Equal("第5项失败", error.Flatten().InnerExceptions.Single().Message);
             Assert.Equal(2, tries);
         }
+
+        [Fact]
+        public void AStopCheckThatThrowsIsAskedAgainOnlyAfterAPause()
+        {
+            int checks = 0;
+            new TaskWorkHelper().RunTaskWorks((int n, CancellationToken token) => { Thread.Sleep(400); return n; }, new[] { 1 }, 1,
+                needStopFunc: () => { Interlocked.Increment(ref checks); throw new InvalidOperationException("检查失败"); });
+            Thread.Sleep(400);
+
+            Assert.InRange(checks, 1, 4);
+        }
     }
 }

@@ -22,7 +22,7 @@ namespace X.CommLib.Office.Excel
         {
             get
             {
-                return Convert.ToDouble(_excel.Version);
+                return Convert.ToDouble(_excel.Version, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
