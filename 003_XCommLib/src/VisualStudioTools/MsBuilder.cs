@@ -19,7 +19,7 @@ namespace X.CommLib.VisualStudioTools
         {
             var arguments = $"msbuild \"{projectFile}\" -restore -t:Rebuild -nologo -v:m -p:Configuration={configuration} -p:Platform={platform}";
             var startInfo = ConsoleCommand.CreateConsoleAppStartInfo("dotnet", arguments, System.IO.Path.GetDirectoryName(projectFile));
-            var process = Process.Start(startInfo);
+            using var process = Process.Start(startInfo);
             if (process == null)
             {
                 throw new NotSupportedException("启动 MSBuild 失败");
