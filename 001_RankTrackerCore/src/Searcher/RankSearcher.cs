@@ -171,20 +171,20 @@ namespace RankTracker.Core.Searcher
             param.AutoRedirect = false;
 
             var cookies = this.Cookies;
-            using (var eg = WebRequestCtrl.GetResponse(curUrl, null, true, cookies, param))
+            using (var result = WebRequestCtrl.GetResponse(curUrl, null, true, cookies, param))
             {
                 // Network errors propagate to the caller of MoveNext, not to the log.
-                if (eg.Error != null)
-                    throw eg.Error;
+                if (result.Error != null)
+                    throw result.Error;
 
                 // Cookies returned by each response replace the stored set and go out with the
                 // next request, keeping one session across pages.
-                this.Cookies = eg.Cookies;
-                var uri = eg.GetResponseUri();
+                this.Cookies = result.Cookies;
+                var uri = result.GetResponseUri();
                 if (uri != null && uri.IsWellFormedOriginalString())
                     curUrl = uri.OriginalString;
 
-                return eg.GetWebContentString();
+                return result.GetWebContentString();
             }
         }
 

@@ -89,7 +89,7 @@ namespace RankTracker.Core.Searcher.Bing
         {
             // cvid is the IG value from the page script. It is null when absent.
             var group = Regex.Match(webContent, @"\bIG:""(?<value>[^""]+)").Groups["value"];
-            if (!@group.Success)
+            if (!group.Success)
                 return null;
             return group.Value;
         }
