@@ -6,7 +6,7 @@ cd "$(dirname "$0")/.."
 
 # --- Debian packages ---
 packages="mono-complete xvfb libsqlite3-0 mariadb-server"
-packages="$packages gcc libc6-dev libfreetype-dev" # gcc builds stubs/WinApi (issues 10, 13)
+packages="$packages gcc libc6-dev libfreetype-dev" # gcc builds stubs/WinApi
 missing=""
 for p in $packages; do dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"; done
 if [ -n "$missing" ]; then
