@@ -40,15 +40,13 @@ namespace X.CommLib.Logs
 
         public IEnumerator<Log> GetEnumerator()
         {
-            var enumerator = this;
-            return enumerator;
+            return this;
         }
 
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            IEnumerator enumerator = GetEnumerator();
-            return enumerator;
+            return GetEnumerator();
         }
 
         public void Dispose()
@@ -161,7 +159,7 @@ namespace X.CommLib.Logs
 
             string msgValue = match.Groups["msg"].Value;
 
-            Log value = new Log
+            return new Log
             {
                 Date = date,
                 Thread = threadValue,
@@ -169,8 +167,6 @@ namespace X.CommLib.Logs
                 Type = logType,
                 Message = msgValue
             };
-
-            return value;
         }
 
         private string ReadMoreMessage()
@@ -211,8 +207,7 @@ namespace X.CommLib.Logs
             }
 
             FileCharsetDetector fileCharset = new FileCharsetDetector();
-            var charset = fileCharset.GetFileCharset(logPath);
-            return charset;
+            return fileCharset.GetFileCharset(logPath);
         }
 
         /// <summary>
