@@ -137,8 +137,7 @@ namespace X.CommLib.Miscellaneous
                 throw new FileNotFoundException(Resources.AppConfigReader_LoadConfiguration_MustWantSameFileWithName, fullPath);
             }
 
-            var config = ConfigurationManager.OpenExeConfiguration(fullPath);
-            return config;
+            return ConfigurationManager.OpenExeConfiguration(fullPath);
         }
 
         /// <summary>
@@ -263,8 +262,7 @@ namespace X.CommLib.Miscellaneous
         public string GetConnectionString(string key)
         {
             var connectAppValue = Configuration.ConnectionStrings.ConnectionStrings[key];
-            var connectValue = connectAppValue?.ConnectionString;
-            return connectValue;
+            return connectAppValue?.ConnectionString;
         }
 
         /// <summary>
@@ -325,8 +323,7 @@ namespace X.CommLib.Miscellaneous
 
         private static Configuration LoadCurrentConfiguration()
         {
-            var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            return config;
+            return ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
         }
     }
 }
