@@ -156,9 +156,7 @@ namespace X.CommLib.Miscellaneous
         public override string ToString()
         {
             Contract.Ensures(Contract.Result<string>() != null);
-            var  argString = this.ArgString;
-
-           return argString;
+            return ArgString;
         }
 
         /// <summary>
