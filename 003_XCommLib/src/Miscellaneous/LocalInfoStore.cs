@@ -63,9 +63,9 @@ namespace X.CommLib.Miscellaneous
         /// <returns></returns>
         public bool ReadData(TimeSpan outTime, out T data)
         {
-            var now = DateTime.Now.AddTicks(-1 * outTime.Ticks);
+            var expiryTime = DateTime.Now.AddTicks(-1 * outTime.Ticks);
 
-            return ReadData(now, out data);
+            return ReadData(expiryTime, out data);
         }
 
         /// <summary>
