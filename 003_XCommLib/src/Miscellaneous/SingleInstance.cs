@@ -13,7 +13,7 @@ namespace X.CommLib.Miscellaneous
     /// </summary>
     public static class SingleInstance
     {
-        private const int WS_SHOWNORMAL = 1;
+        private const int SW_SHOWNORMAL = 1;
         private static Mutex mutex;
         private static string runFlagFullname;
 
@@ -62,12 +62,12 @@ namespace X.CommLib.Miscellaneous
         /// <returns>是否已创建</returns>
         public static bool CreateMutex(string name)
         {
-            bool flag;
+            bool createdNew;
             // Passing true asks for initial ownership. The flag comes back false when a mutex with
             // this name already exists. The static field keeps the mutex alive until ReleaseMutex,
             // and a second call replaces the reference.
-            mutex = new Mutex(true, name, out flag);
-            return flag;
+            mutex = new Mutex(true, name, out createdNew);
+            return createdNew;
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace X.CommLib.Miscellaneous
         {
             // Shows the window in normal state before bringing it forward. ShowWindowAsync posts
             // the request without waiting for the other process's thread.
-            ShowWindowAsync(hWnd, WS_SHOWNORMAL);
+            ShowWindowAsync(hWnd, SW_SHOWNORMAL);
             return SetForegroundWindow(hWnd);
         }
 
