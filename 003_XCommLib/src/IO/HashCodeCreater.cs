@@ -94,15 +94,13 @@ namespace X.CommLib.IO
 
         public byte[] GetHashCode(Stream stream)
         {
-            HashAlgorithm hashAlgorithm = Algorithm;
             // After Dispose, Algorithm is null and hashing throws.
-            return hashAlgorithm.ComputeHash(stream);
+            return Algorithm.ComputeHash(stream);
         }
 
         public byte[] GetHashCode(byte[] source)
         {
-            HashAlgorithm hashAlgorithm = Algorithm;
-            return hashAlgorithm.ComputeHash(source);
+            return Algorithm.ComputeHash(source);
         }
 
         public static string GetHashCodeString(byte[] hashCode)
