@@ -52,8 +52,7 @@ namespace X.CommLib.Securities
                 component.ImportPublicKey(key);
                 // The second argument selects which key Chilkat uses; it is false here and true in
                 // DecrypByRSA, and the two paths must stay paired that way.
-                var encBytes = component.EncryptBytes(source, false);
-                return encBytes;
+                return component.EncryptBytes(source, false);
             }
         }
 
@@ -95,8 +94,7 @@ namespace X.CommLib.Securities
 
                 // True pairs with the false passed in EncryptByRSA; both flags must change
                 // together or decryption fails.
-                var decBytes = component.DecryptBytes(source, true);
-                return decBytes;
+                return component.DecryptBytes(source, true);
 
             }
         }
@@ -343,8 +341,7 @@ namespace X.CommLib.Securities
             using (MemoryStream ms = new MemoryStream(datas))
             {
 
-                var obj = serializer.Deserialize(ms);
-                return (T)obj;
+                return (T)serializer.Deserialize(ms);
             }
         }
     }
