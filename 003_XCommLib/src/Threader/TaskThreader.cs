@@ -353,9 +353,7 @@ namespace X.CommLib.Threader
         /// <returns>线程名称</returns>
         private string GetThreadName(int threadId)
         {
-            var sThName = ThreadName;
-            var threadName = $"{sThName ?? "工作线程"}({threadId})";
-            return threadName;
+            return $"{ThreadName ?? "工作线程"}({threadId})";
         }
 
         private void SendErrorMessage(string threadName, Exception err, TimeSpan errorWaitTime,
