@@ -87,8 +87,7 @@ namespace X.CommLib.Threader
             int maxError = 4, Func<bool> needStopFunc = null)
         {
             var tokenSource = new CancellationTokenSource();
-            var taskList = CreateTaskWorksCore(func, sources, tokenSource, taskNumber, maxError, needStopFunc);
-            return taskList;
+            return CreateTaskWorksCore(func, sources, tokenSource, taskNumber, maxError, needStopFunc);
         }
 
         /// <summary>
@@ -268,7 +267,7 @@ namespace X.CommLib.Threader
         private TResult ExecutTaskWorkFunc<TInput, TResult>(Func<TInput, CancellationToken, TResult> func, TInput input,
             int maxError, CancellationToken cancellationToken)
         {
-            var errorCount = new List<Exception>(maxError);
+            var errors = new List<Exception>(maxError);
             while (true)
             {
                 try
@@ -281,8 +280,8 @@ namespace X.CommLib.Threader
                 }
                 catch (Exception err)
                 {
-                    errorCount.Add(err);
-                    if (errorCount.Count >= maxError)
+                    errors.Add(err);
+                    if (errors.Count >= maxError)
                     {
                         throw new AggregateException(err);
                     }
