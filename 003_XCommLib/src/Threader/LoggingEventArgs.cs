@@ -91,8 +91,7 @@ namespace X.CommLib.Threader
                 builder.AppendLine(exception.ToString());
             }
 
-            string log = builder.ToString();
-            return log;
+            return builder.ToString();
         }
     }
 }
