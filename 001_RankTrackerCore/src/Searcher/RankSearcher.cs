@@ -170,8 +170,7 @@ namespace RankTracker.Core.Searcher
             param.Useragent = Useragent;
             param.AutoRedirect = false;
 
-            var cookies = this.Cookies;
-            using (var result = WebRequestCtrl.GetResponse(curUrl, null, true, cookies, param))
+            using (var result = WebRequestCtrl.GetResponse(curUrl, null, true, this.Cookies, param))
             {
                 // Network errors propagate to the caller of MoveNext, not to the log.
                 if (result.Error != null)
@@ -240,8 +239,8 @@ namespace RankTracker.Core.Searcher
             if (!Uri.IsWellFormedUriString(rankInfo.Url, UriKind.Absolute))
                 return;
 
-            var host = new Uri(rankInfo.Url);
-            rankInfo.Host = host.Host;
+            var uri = new Uri(rankInfo.Url);
+            rankInfo.Host = uri.Host;
         }
 
         private string BuildSearchUrlCore()

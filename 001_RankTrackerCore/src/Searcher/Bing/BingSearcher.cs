@@ -79,8 +79,7 @@ namespace RankTracker.Core.Searcher.Bing
             query.Add("pq", keyword);
             query.Add("cvid", cvid);
             query.Add("sc", "8-0");
-            var url = Url.CombinFullUrl(origin, "/search", query);
-            return url;
+            return Url.CombinFullUrl(origin, "/search", query);
         }
 
         protected abstract string HomeUrl { get; }

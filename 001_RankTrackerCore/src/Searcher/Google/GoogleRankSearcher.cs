@@ -99,9 +99,7 @@ namespace RankTracker.Core.Searcher.Google
             var timeLimit = this.TimeLimit;
             if (!string.IsNullOrWhiteSpace(timeLimit))
                 query.Add("tbs", string.Format(@"qdr:{0}", timeLimit));
-            var url = Url.CombinFullUrl(@"https://www.google.com", "/search", query);
-
-            return url;
+            return Url.CombinFullUrl(@"https://www.google.com", "/search", query);
         }
     }
 }

@@ -65,9 +65,7 @@ namespace RankTracker.Core.Searcher.HaoSou
                     {"ie", "utf-8"},
                     {"src", "myie2dg"},
                 };
-            var url = Url.CombinFullUrl("http://www.haosou.com/s", null, query);
-
-            return url;
+            return Url.CombinFullUrl("http://www.haosou.com/s", null, query);
         }
         #endregion
     }

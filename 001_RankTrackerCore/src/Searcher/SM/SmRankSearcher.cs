@@ -156,9 +156,7 @@ namespace RankTracker.Core.Searcher.SM
             setQuery(queryDic, "snum", "6");
             setQuery(queryDic, "by", "next");
             setQuery(queryDic, "layout", "html");
-            var value = Url.CombinFullUrl(url, string.Empty, queryDic, string.Empty, encoding);
-
-            return value;
+            return Url.CombinFullUrl(url, string.Empty, queryDic, string.Empty, encoding);
         }
 
         protected override string BuildSearchUrl(string keyword)
@@ -169,8 +167,7 @@ namespace RankTracker.Core.Searcher.SM
                     {"from", "smor"},
                     {"snum", "6"}
                 };
-            var url = Url.CombinFullUrl("http://m.sm.cn/s", string.Empty, query);
-            return url;
+            return Url.CombinFullUrl("http://m.sm.cn/s", string.Empty, query);
         }
 
         #endregion

@@ -103,8 +103,7 @@ namespace RankTracker.Core.Searcher.SoGou
                     {"query", keyword},
                     {"ie", "utf8"},
                 };
-            var url = Url.CombinFullUrl("http://www.sogou.com/sogou", string.Empty, query);
-            return url;
+            return Url.CombinFullUrl("http://www.sogou.com/sogou", string.Empty, query);
         }
 
         #endregion
