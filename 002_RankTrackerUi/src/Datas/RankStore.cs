@@ -93,13 +93,10 @@ namespace RankTracker.Ui.Datas
                     // The SQLite provider binds parameter names case-sensitively, so the rows go in
                     // under the names the SQL uses.
                     var rows = rankInfos.Select(r => new { engineId = r.EngineId, engineName = r.EngineName, keyword = r.Keyword, rank = r.Rank, host = r.Host, url = r.Url, title = r.Title, date = r.Date }).ToArray();
-                    var result = AddRankInfos(rows, tableName, connection, transaction);
-
-                    return result;
+                    return AddRankInfos(rows, tableName, connection, transaction);
                 };
 
-            var sum = ExecuteConnection(func);
-            return sum;
+            return ExecuteConnection(func);
         }
 
         public void Clear()
@@ -125,8 +122,7 @@ namespace RankTracker.Ui.Datas
             // returned. The caller supplies the connection and transaction, so this can run inside
             // a transaction it already holds.
             var sql = String.Format("select count(rowid) from {0} where engineId = @engineId and keyword = @keyword limit 1;", dbTool.FormatColumnName(RankStore.TableName));
-            var sum = connection.Query<Int64>(sql, new {engineId,keyword}, transaction).SingleOrDefault();
-            return sum;
+            return connection.Query<Int64>(sql, new {engineId,keyword}, transaction).SingleOrDefault();
         }
 
         public Boolean HasData()

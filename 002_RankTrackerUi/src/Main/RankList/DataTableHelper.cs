@@ -196,8 +196,7 @@ namespace RankTracker.Ui.Main.RankList
         public static DataColumn CreateDataColumn(string name, string caption, Type dataType = null)
         {
             dataType = dataType ?? typeof(string);
-            var column = new DataColumn(name, dataType) { Caption = caption };
-            return column;
+            return new DataColumn(name, dataType) { Caption = caption };
         }
 
         /// <summary>
