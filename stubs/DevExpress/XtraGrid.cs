@@ -28,7 +28,7 @@ namespace DevExpress.XtraGrid
     public class GridControl : DataGridView, ISupportInitialize
     {
         /// <summary>Row handle that points at no row.</summary>
-        internal const int InvalidRowHandle = int.MinValue;
+        public const int InvalidRowHandle = int.MinValue;
 
         private object dataSource;
         private BaseView mainView;

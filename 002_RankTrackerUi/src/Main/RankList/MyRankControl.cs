@@ -81,8 +81,8 @@ namespace RankTracker.Ui.Main.RankList
             }
 
             this.splitContainerControl.PanelVisibility = DevExpress.XtraEditors.SplitPanelVisibility.Panel1;
-            // int.MinValue points at no data row, so the grid starts with nothing focused.
-            this.mainGridView.FocusedRowHandle = int.MinValue;
+            // InvalidRowHandle points at no data row, so the grid starts with nothing focused.
+            this.mainGridView.FocusedRowHandle = GridControl.InvalidRowHandle;
         }
 
         private RankDataSet.rankHistoryRow FindRankRow(string keyword, string engineId, RankDataSet.rankHistoryDataTable rankDataTable)
