@@ -31,7 +31,6 @@ namespace RankTracker.Ui.Main.RankList
             base.InitCore();
 
             this.splitContainerControl.PanelVisibility = DevExpress.XtraEditors.SplitPanelVisibility.Panel1;
-            var rankSore = RankStore;
             var configStore = ConfigSotre;
             var engines = EngineFactory.LoadWorkEngines(configStore);
             var keywords = configStore.GetKeywrods();
@@ -40,7 +39,7 @@ namespace RankTracker.Ui.Main.RankList
             try
             {
                 var rankDataTable = this.rankDataSet.rankHistory;
-                DataTableHelper.FillTopRankTabler(rankDataTable, adapter, rankSore, configStore, keywords);
+                DataTableHelper.FillTopRankTabler(rankDataTable, adapter, RankStore, configStore, keywords);
                 var summaryDataTable = this.rankDataSet.SummaryRank;
                 //构造字段
                 var linkColumnName = "links";
