@@ -69,9 +69,9 @@ namespace RankTracker.Ui.Guide
             // 测试关键词设置
             ConfigStore configStore = ConfigStore.TestCreateConfigStore();
 
-            var wizardControl = new ProjectGuideForm(){ConfigStore = configStore
+            var guideForm = new ProjectGuideForm(){ConfigStore = configStore
             };
-            var result = wizardControl.ShowDialog();
+            var result = guideForm.ShowDialog();
             Console.WriteLine("向导结束："+result );
             // The test flow continues only when the wizard ends with OK.
             if (result != DialogResult.OK) return;
@@ -84,13 +84,13 @@ namespace RankTracker.Ui.Guide
             rankStore.Clear();
 
             var workForm = new Ui.Engine.Working.WorkForm(){RankStore = rankStore};
-            workForm.Size = wizardControl.Size;//把宽度往起来扩展一下
+            workForm.Size = guideForm.Size;//把宽度往起来扩展一下
             workForm.AddSearchParam(engines, keywords);
             workForm.ShowDialog();
 
             var reports = workForm.GetWorkReports();
             var reportForm = new Ui.Engine.Report.WorkReportForm() { WorkReports = reports };
-            reportForm.Size = wizardControl.Size;//把宽度往起来扩展一下
+            reportForm.Size = guideForm.Size;//把宽度往起来扩展一下
             reportForm.ShowDialog();
         }
 
@@ -248,8 +248,8 @@ namespace RankTracker.Ui.Guide
                 //设置关键词拖放文件的时候进行导入
                 this.keywordListMemoEdit.EnableDragFile(this.ImportKeywordListFile);
 
-                var tabScheme = new TabOrderManager(this);
-                tabScheme.SetTabOrder(TabOrderManager.TabScheme.AcrossFirst);
+                var tabOrderManager = new TabOrderManager(this);
+                tabOrderManager.SetTabOrder(TabOrderManager.TabScheme.AcrossFirst);
 
                 this.InitControl();
                 this.TopWindow();

@@ -102,13 +102,13 @@ namespace RankTracker.Ui.Engine.Working
             IEngine[] engines = EngineFactory.LoadWorkEngines(config);
             var store = RankStore.CreateRankStore(config.DataBasePath);
             string[] keywords = config.GetKeywrods();
-            var mainForm = new WorkForm
+            var workForm = new WorkForm
                 {
                     RankStore = store
                 };
-            mainForm.AddSearchParam(engines, keywords);
-            mainForm.ShowDialog();
-            Array.ForEach(mainForm.GetWorkReports(), Console.WriteLine);
+            workForm.AddSearchParam(engines, keywords);
+            workForm.ShowDialog();
+            Array.ForEach(workForm.GetWorkReports(), Console.WriteLine);
         }
 
         private void WorkFormLoad(object sender, EventArgs e)
