@@ -31,7 +31,6 @@ namespace RankTracker.Ui.Main.RankList
             base.InitCore();
 
             this.splitContainerControl.PanelVisibility = DevExpress.XtraEditors.SplitPanelVisibility.Panel1;
-            var rankSore = RankStore;
             var configStore = ConfigSotre;
             var engines = EngineFactory.LoadWorkEngines(configStore);
             var keywords = configStore.GetKeywrods();
@@ -40,7 +39,7 @@ namespace RankTracker.Ui.Main.RankList
             try
             {
                 var rankDataTable = this.rankDataSet.rankHistory;
-                DataTableHelper.FillTopRankTabler(rankDataTable, adapter, rankSore, configStore, keywords);
+                DataTableHelper.FillTopRankTabler(rankDataTable, adapter, RankStore, configStore, keywords);
                 var summaryDataTable = this.rankDataSet.SummaryRank;
                 //构造字段
                 var linkColumnName = "links";
@@ -81,8 +80,8 @@ namespace RankTracker.Ui.Main.RankList
             }
 
             this.splitContainerControl.PanelVisibility = DevExpress.XtraEditors.SplitPanelVisibility.Panel1;
-            // int.MinValue points at no data row, so the grid starts with nothing focused.
-            this.mainGridView.FocusedRowHandle = int.MinValue;
+            // InvalidRowHandle points at no data row, so the grid starts with nothing focused.
+            this.mainGridView.FocusedRowHandle = GridControl.InvalidRowHandle;
         }
 
         private RankDataSet.rankHistoryRow FindRankRow(string keyword, string engineId, RankDataSet.rankHistoryDataTable rankDataTable)
