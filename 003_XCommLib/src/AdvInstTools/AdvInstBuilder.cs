@@ -625,8 +625,7 @@ namespace X.CommLib.AdvInstTools
 			// throw.
 			var metaDatas = exeMetaData.Split(new[] { ';', });
 			var values = metaDatas.Select(info => getMetadataFunc(info)).ToDictionary(item => item.Item1, item => item.Item2);
-			IDictionary<string, string> dct = new Dictionary<string, string>(values);
-			return dct;
+			return new Dictionary<string, string>(values);
 		}
 
 		/// <summary>
@@ -655,9 +654,9 @@ namespace X.CommLib.AdvInstTools
 			// Reads from the file. If ProductVersion is missing, this is 0.0, and the new version
 			// becomes 0.1.1 because the Build value -1 becomes 1.
 			Version version = Version;
-			var version2 = new Version(version.Major, version.Minor + 1, version.Build + 2);
-			Version = version2;
-			return version2;
+			var newVersion = new Version(version.Major, version.Minor + 1, version.Build + 2);
+			Version = newVersion;
+			return newVersion;
 		}
 
 		/// <summary>
@@ -1244,7 +1243,7 @@ namespace X.CommLib.AdvInstTools
 		{
 			// This is used only as a set of documents, so a document that owns several nodes is
 			// saved only once.
-			var keops = new Dictionary<XmlDocument, object>();
+			var documentSet = new Dictionary<XmlDocument, object>();
 			foreach (XmlNode node in nodes)
 			{
 				XmlDocument doc = node.OwnerDocument;
@@ -1252,13 +1251,13 @@ namespace X.CommLib.AdvInstTools
 				{
 					throw new ArgumentException(Resources.AdvInstBuilder_NodeNotSetInTheDocument, "nodes");
 				}
-				if (!keops.ContainsKey(doc))
+				if (!documentSet.ContainsKey(doc))
 				{
-					keops.Add(doc, null);
+					documentSet.Add(doc, null);
 				}
 			}
-			var docs = new XmlDocument[keops.Count];
-			keops.Keys.CopyTo(docs, 0);
+			var docs = new XmlDocument[documentSet.Count];
+			documentSet.Keys.CopyTo(docs, 0);
 			// Each distinct owning document is written to the same config path. Every select loads
 			// a fresh document, so nodes from one query share one document and a single save is
 			// made.
