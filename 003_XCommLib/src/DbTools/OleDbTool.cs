@@ -301,11 +301,11 @@ namespace X.CommLib.DbTools
         {
             var columnName = columnInfoRow["COLUMN_NAME"];
             var columntypeNumber = columnInfoRow["DATA_TYPE"];
-            var c = TryGetAccessDataType(columntypeNumber);
+            var accessDataType = TryGetAccessDataType(columntypeNumber);
             var info = new AccessTableColumnInfo(columnName == null ? string.Empty : columnName.ToString(),
                                                   columntypeNumber == null ? string.Empty : columntypeNumber.ToString())
             {
-                DataType = c,
+                DataType = accessDataType,
             };
             return info;
         }
