@@ -235,9 +235,9 @@ namespace X.CommLib.Office.Excel
                     continue;
                 }
                 // With a header, formats start on row 2 so the header row is left alone.
-                var if1 = hasHead ? sheet.Cells[2, i + 1] : sheet.Cells[1, i + 1];
-                var if2 = sheet.Cells[height, i + 1];
-                var range = sheet.Range[if1, if2];
+                var firstCell = hasHead ? sheet.Cells[2, i + 1] : sheet.Cells[1, i + 1];
+                var lastCell = sheet.Cells[height, i + 1];
+                var range = sheet.Range[firstCell, lastCell];
                 range.NumberFormat = formatStr;
                 ReleaseObject(range);
             }
