@@ -39,9 +39,9 @@ namespace X.CommLib.PublishTools
             var isTrial = ppInfo.IsTrial;
 
             var trailText = isTrial ? " Trial" : String.Empty;
-            var zipName2 = String.Format("{0} {1}{2}.zip", zipName, version, trailText);
+            var zipFileName = String.Format("{0} {1}{2}.zip", zipName, version, trailText);
 
-            var zipPath = Path.Combine(zipDirctory, zipName2);
+            var zipPath = Path.Combine(zipDirctory, zipFileName);
             if (File.Exists(zipPath))
             {
                 // An old archive of the same name is deleted first, so the save starts fresh
