@@ -12,7 +12,7 @@ namespace Tests.DbTools
 {
     public class SqliteDbToolTests : IDisposable
     {
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "h78-" + Guid.NewGuid().ToString("N"));
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "SqliteDbToolTests-" + Guid.NewGuid().ToString("N"));
         private readonly SqliteDbTool _dbTool = new SqliteDbTool();
 
         private SQLiteConnection Open()

@@ -11,7 +11,7 @@ namespace Tests.Office
 {
     public class ExcelOutputerTests : IDisposable
     {
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "h78-" + Guid.NewGuid().ToString("N"));
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "ExcelOutputerTests-" + Guid.NewGuid().ToString("N"));
 
         public void Dispose()
         {

@@ -14,7 +14,7 @@ namespace Tests.Office
 {
     public class WordShortcutFontTests : IDisposable
     {
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "h78-" + Guid.NewGuid().ToString("N"));
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "WordShortcutFontTests-" + Guid.NewGuid().ToString("N"));
 
         public WordShortcutFontTests()
         {

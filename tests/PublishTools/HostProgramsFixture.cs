@@ -19,7 +19,7 @@ namespace Tests.PublishTools
         private const string FreeFileSyncKey = @"SOFTWARE\Wow6432Node\FreeFileSync";
         private readonly string advInstKey = GetSystemInfo.Is64BitSystem() && !GetSystemInfo.IsWow64Process()
             ? @"SOFTWARE\Wow6432Node\Caphyon\Advanced Installer\" : @"SOFTWARE\Caphyon\Advanced Installer\";
-        private readonly string programs = Path.Combine(Path.GetTempPath(), "h9-programs-" + Guid.NewGuid().ToString("N"));
+        private readonly string programs = Path.Combine(Path.GetTempPath(), "HostPrograms-" + Guid.NewGuid().ToString("N"));
 
         private readonly string oldRegistry = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
 
@@ -79,7 +79,7 @@ namespace Tests.PublishTools
         private readonly string oldDesktop = Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
         private readonly string oldDirectory = Directory.GetCurrentDirectory();
 
-        protected readonly string Root = Path.Combine(Path.GetTempPath(), "h9-" + Guid.NewGuid().ToString("N"));
+        protected readonly string Root = Path.Combine(Path.GetTempPath(), "PublishTools-" + Guid.NewGuid().ToString("N"));
         protected string Desktop => Path.Combine(Root, "Desktop");
 
         protected HostProgramsFixture(HostPrograms programs)
