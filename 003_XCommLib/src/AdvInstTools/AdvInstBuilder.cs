@@ -415,8 +415,7 @@ namespace X.CommLib.AdvInstTools
 		{
 			var buildNames = GetBuildNames();
 			var packageNames = Array.ConvertAll(buildNames, this.GetBuildExePackageName);
-			var checkedNames = Array.FindAll(packageNames, packageName => !string.IsNullOrWhiteSpace(packageName));
-			return checkedNames;
+			return Array.FindAll(packageNames, packageName => !string.IsNullOrWhiteSpace(packageName));
 		}
 
 		private XmlNode GetBuildComponentXmlNode(string buildName)
@@ -461,8 +460,7 @@ namespace X.CommLib.AdvInstTools
 			{
 				throw new InvalidOperationException($"没有为 {buildName}指定打包路径");
 			}
-			string checkName = System.IO.Path.Combine(folder, $"{exeName}.exe");
-			return checkName;
+			return System.IO.Path.Combine(folder, $"{exeName}.exe");
 		}
 
 		/// <summary>
@@ -563,8 +561,7 @@ namespace X.CommLib.AdvInstTools
 			{
 				throw new FileNotFoundException(Resources.AdvInstBuilder_CannotFindNode, buildName);
 			}
-			string packageFile = node.GetAttribute("PackageFileName", string.Empty);
-			return packageFile;
+			return node.GetAttribute("PackageFileName", string.Empty);
 		}
 
 		/// <summary>
@@ -1026,8 +1023,7 @@ namespace X.CommLib.AdvInstTools
 		private XPathNavigator CreateNavigator()
 		{
 			var xp = new XPathDocument(configFilePath);
-			XPathNavigator nav = xp.CreateNavigator();
-			return nav;
+			return xp.CreateNavigator();
 		}
 
 		/// <summary>
@@ -1215,14 +1211,13 @@ namespace X.CommLib.AdvInstTools
 			// the tool fills the pipe buffer.
 			string message = appProcess.StandardOutput.ReadToEnd();
 			appProcess.WaitForExit();
-			var result = new BuildResult
+			return new BuildResult
 			{
 				FileName = advCmdPath,
 				Config = configFilePath,
 				Arguments = commandArgument,
 				Description = message
 			};
-			return result;
 		}
 
 		/// <summary>
@@ -1276,8 +1271,7 @@ namespace X.CommLib.AdvInstTools
 		private XPathNavigator SelectSingleNode(string xpath)
 		{
 			XPathNavigator nav = CreateNavigator();
-			XPathNavigator node = nav.SelectSingleNode(xpath);
-			return node;
+			return nav.SelectSingleNode(xpath);
 		}
 
 		private XmlNode SelectSingleXmlNode(string xpath)
@@ -1286,8 +1280,7 @@ namespace X.CommLib.AdvInstTools
 			// Edits to it persist only through SaveNode or SaveNodes, and edits made by the tool
 			// in between are seen by the next select.
 			XmlDocument doc = CreateXmlDocument();
-			XmlNode node = doc.SelectSingleNode(xpath);
-			return node;
+			return doc.SelectSingleNode(xpath);
 		}
 
 		private XmlNode[] SelectXmlNodes(string xpath)

@@ -88,14 +88,13 @@ namespace X.CommLib.DbTools
         {
             // The type is long so that GetSqlDataTypeString yields INTEGER, the only type
             // GenerateCreateAutoIncrementColumnSql accepts.
-            DataColumn dataColumn = new DataColumn(columnName)
+            return new DataColumn(columnName)
             {
                 DataType = typeof(long) ,
                 AutoIncrement = true ,
                 Unique = true,
                 AllowDBNull = false ,
             };
-            return dataColumn;
         }
 
         public virtual DbConnection CreateConnectionFromConfig( string connName, string configPath = null )
@@ -683,8 +682,7 @@ namespace X.CommLib.DbTools
             // Tests the Open flag rather than comparing for equality, because ConnectionState is a
             // flags enum. Open|Executing or Open|Fetching counts as already open. Closed,
             // Connecting and Broken report that an Open call is needed.
-            bool needOpen = ( connectionState & ConnectionState.Open ) != ConnectionState.Open;
-            return needOpen;
+            return ( connectionState & ConnectionState.Open ) != ConnectionState.Open;
         }
 
         public bool NeedOpenConnection( IDbConnection connection )
@@ -756,8 +754,7 @@ namespace X.CommLib.DbTools
                     // overwrite command.Transaction itself.
                     command.Transaction = transaction;
 
-                    T ret = handle(command);
-                    return ret;
+                    return handle(command);
                 }
             }
             finally 
@@ -1099,15 +1096,13 @@ namespace X.CommLib.DbTools
 
             string uniqueCom = unique ? "UNIQUE" : string.Empty;
 
-            string sql = BuildCreateColumnSql(
+            return BuildCreateColumnSql(
                 propertyName,
                 dataType,
                 dataLenCom,
                 uniqueCom,
                 nullCom,
                 defValueCom);
-
-            return sql;
         }
 
         #endregion

@@ -125,8 +125,7 @@ namespace X.CommLib.DbTools
                 }
             }
 
-            var createColumnSqls = base.GenerateCreateColumnsSql(columns, primaryKeyNames);
-            return createColumnSqls;
+            return base.GenerateCreateColumnsSql(columns, primaryKeyNames);
         }
 
 

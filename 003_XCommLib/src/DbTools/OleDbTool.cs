@@ -302,12 +302,11 @@ namespace X.CommLib.DbTools
             var columnName = columnInfoRow["COLUMN_NAME"];
             var columntypeNumber = columnInfoRow["DATA_TYPE"];
             var accessDataType = TryGetAccessDataType(columntypeNumber);
-            var info = new AccessTableColumnInfo(columnName == null ? string.Empty : columnName.ToString(),
-                                                  columntypeNumber == null ? string.Empty : columntypeNumber.ToString())
+            return new AccessTableColumnInfo(columnName == null ? string.Empty : columnName.ToString(),
+                                              columntypeNumber == null ? string.Empty : columntypeNumber.ToString())
             {
                 DataType = accessDataType,
             };
-            return info;
         }
 
         protected override DbParameter CreateCommandParameter(DbCommand command, string name, object value)
@@ -316,12 +315,11 @@ namespace X.CommLib.DbTools
             // never set, so it relies on position in the command.
             if (value is DateTime)
             {
-                var paramater = new OleDbParameter
+                return new OleDbParameter
                 {
                     OleDbType = OleDbType.Date,
                     Value = value,
                 };
-                return paramater;
             }
             return base.CreateCommandParameter(command, name, value);
         }

@@ -67,9 +67,7 @@ namespace X.CommLib.DbTools
                 // all settings; an empty dictionary executes nothing.
                 var settingParamers = settings.Select(setting => new { key = setting.Key, value = FormatValue(setting.Value) });
 
-                var result = connection.Execute(updateSql, settingParamers, transaction);
-
-                return result;
+                return connection.Execute(updateSql, settingParamers, transaction);
             }
 
             ExecuteConnection(Execution);
@@ -94,9 +92,7 @@ namespace X.CommLib.DbTools
 
             // A missing key yields null here, and the conversion then decides whether defaultValue
             // is returned.
-            var returnValue = value.Convert(defaultValue);
-
-            return returnValue;
+            return value.Convert(defaultValue);
         }
 
         public string GetStringValue(string key)
@@ -108,9 +104,7 @@ namespace X.CommLib.DbTools
 
                 // Limit 1 keeps SingleOrDefault from throwing even if the table held several rows
                 // for a key.
-                var reuslt = connection.Query<string>(querySql, new { key }, transaction, true).SingleOrDefault();
-
-                return reuslt;
+                return connection.Query<string>(querySql, new { key }, transaction, true).SingleOrDefault();
             }
 
             return QueryConnection(Execution);

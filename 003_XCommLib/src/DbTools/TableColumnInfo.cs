@@ -22,9 +22,7 @@ namespace X.CommLib.DbTools
 
             var output = new ObjectDetailOutput(this);
 
-            var outputString = output.ToString(new string[0]);
-
-            return outputString;
+            return output.ToString(new string[0]);
         }
     }
 }

@@ -159,8 +159,7 @@ namespace X.CommLib.DbTools.Sqlite
             {
                 Contract.Requires(index >= 0);
                 Contract.Requires(index < Count);
-                var col = _lst[index];
-                return col;
+                return _lst[index];
             }
             set
             {
@@ -247,14 +246,12 @@ namespace X.CommLib.DbTools.Sqlite
 
         public System.Collections.Generic.IEnumerator<SQLiteColumn> GetEnumerator()
         {
-            var enumerator = _lst.GetEnumerator();
-            return enumerator;
+            return _lst.GetEnumerator();
         }
 
         System.Collections.IEnumerator IEnumerable.GetEnumerator()
         {
-            var enumerator = _lst.GetEnumerator();
-            return enumerator;
+            return _lst.GetEnumerator();
         }
 
         #endregion

@@ -146,8 +146,7 @@ namespace X.CommLib.Office.Excel
                 var header = sqlReader.DataColumnHead;
                 //Use Create method
                 SqliteDbCreater.CreateTable(connection, tableName, header, null);
-                var columns = Array.ConvertAll(header, (DataColumn column) => column.ColumnName);
-                return columns;
+                return Array.ConvertAll(header, (DataColumn column) => column.ColumnName);
             }
             var headerData = dataReader.ColumnHead;
             string[] columnNames;

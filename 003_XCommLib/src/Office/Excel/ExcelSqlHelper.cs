@@ -35,8 +35,7 @@ namespace X.CommLib.Office.Excel
         {
             // The connection is returned unopened, so the caller must open and dispose it.
             var connectionString = GetExcelConnectionString(filePath, excelVer, provider, header, readasTxt);
-            var conn = new OleDbConnection(connectionString);
-            return conn;
+            return new OleDbConnection(connectionString);
         }
 
         /// <summary>
